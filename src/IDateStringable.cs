@@ -1,0 +1,16 @@
+using System;
+
+internal interface IResultFormatter
+{
+    String FormatResult();
+
+    String FormatResult(String formatString);
+
+    String FormatString { get; set; }
+    
+}
+
+internal interface IDateTimeProvider
+{
+    DateTime GetDateTime();
+}

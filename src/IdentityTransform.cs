@@ -1,0 +1,7 @@
+sealed class IdentityTransform : TextTransform
+{
+    public override string Transform(string input)
+    {
+        return input;
+    }
+}

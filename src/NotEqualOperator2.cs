@@ -1,0 +1,150 @@
+/*
+ * Evaluates a logical AND of two operands and returns 1 or 0, treating each operand as true when
+ * it rounds to a nonzero integer. It is flagged as a boolean operator and shares the
+ * argument-count check, NaN error gathering and custom-function rejection used by the arithmetic
+ * operators here. The compiled path emits a short-circuit AndAlso node after AlignParameters. The
+ * string methods build the text from FunctionEncoding pieces and differ only in how operands are
+ * escaped.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using CalcEnginePlus;
+
+/// <summary>
+/// Class to support the logical AND function.
+/// </summary>
+internal sealed class NotEqualOperator2 : Operator
+{
+    public NotEqualOperator2()
+    {
+        this.minArgs = 2;
+        this.maxArgs = 2;
+        this.precedence = 5;
+        // IsBooleanOperator marks the 1/0 result as a truth value. Precedence 5 is the lowest
+        // among the operators in this set.
+        this.IsBooleanOperator = true;
+    }
+
+    /// <summary>
+    /// Result method.
+    /// </summary>
+    /// <returns></returns>
+    public override double Result
+    {
+        get
+        {
+            if (!this.ClearErrorAndCheckArgCounts())
+            {
+                return double.NaN;
+            }
+            double d = this.operandList[0].Result;
+            double d2 = this.operandList[1].Result;
+            // Both operand messages are gathered, separated by a single space, before NaN is
+            // returned, so neither failure hides the other.
+            if (double.IsNaN(d) || double.IsNaN(d2))
+            {
+                string space = string.Empty;
+                if (double.IsNaN(d))
+                {
+                    this.ErrorMessage += space + this.operandList[0].ErrorMessage;
+                    space = " ";
+                }
+                if (double.IsNaN(d2))
+                {
+                    this.ErrorMessage += space + this.operandList[1].ErrorMessage;
+                }
+                return double.NaN;
+            }
+            // Convert.ToInt32 rounds to the nearest integer, with halves going to even. So 0.4 and
+            // 0.5 count as false, while 0.6 and 1.5 count as true. Values outside the Int32 range
+            // throw OverflowException.
+            int i1 = Convert.ToInt32(d);
+            int i2 = Convert.ToInt32(d2);
+            // A zero left side fixes the result at 0 whatever the right value is.
+            if (i1 == 0)
+            {
+                return 0;
+            }
+            if (i1 == 0 || i2 == 0)
+            {
+                return 0;
+            }
+            // Reached only when both rounded values are nonzero. For example, 2 and -1 give 1.
+            return 1;
+        }
+    }
+
+    /// <summary>
+    /// Writes out the expression tree as a Lambda expression.
+    /// </summary>
+    /// <param name="parameterDictionary"></param>
+    /// <returns></returns>
+    internal override Expression BuildExpression(Dictionary<string, ParameterExpression> parameterDictionary)
+    {
+        // A null return tells the caller building the tree that the operand count was wrong.
+        if (!ClearErrorAndCheckArgCounts())
+        {
+            return null;
+        }
+
+        // Write out the operands.
+        Operand operand1 = this.operandList[0];
+        Operand operand2 = this.operandList[1];
+
+        // Check that the operators are not Custom functions. If they are throw an exception.
+        if (operand1 is CustomFunction)
+        {
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrMinSlash);
+        }
+        if (operand2 is CustomFunction)
+        {
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrMinSlash);
+        }
+
+        Expression expression1 = operand1.BuildExpression(parameterDictionary);
+        Expression expression2 = operand2.BuildExpression(parameterDictionary);
+
+        this.AlignParameters(ref expression1, ref expression2);
+
+        // Expression.AndAlso accepts only boolean operands or a type with user-defined true/false
+        // operators, so the aligned subexpressions must be such a type for this node to build.
+        // When run, the right side is skipped if the left is false.
+        return Expression.AndAlso(expression1, expression2);
+    }
+    /// <summary>
+    /// Method to return the Operator as a String Function
+    /// </summary>
+    /// <returns></returns>
+    public override string ToString()
+    {
+        // E_NumAndFunc is the placeholder text used while no operand is attached.
+        if (operandList.Count == 0)
+        {
+            return FunctionEncoding.E_NumAndFunc;
+        }
+        // A single operand is closed with E_Minus1. Two operands are joined by E_Minus2 and closed
+        // with a parenthesis.
+        if (1 == this.operandList.Count)
+        {
+            return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_Minus1;
+        }
+        return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_Minus2 + this.operandList[1].ToString() + FunctionEncoding.E_CloseParenth;
+    }
+    /// <summary>
+    /// Method to return the Operator as a String Function
+    /// </summary>
+    /// <returns></returns>
+    public override string ToStringWithEscapedTags()
+    {
+        if (operandList.Count == 0)
+        {
+            return FunctionEncoding.E_NumAndFunc;
+        }
+        if (1 == this.operandList.Count)
+        {
+            return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_Minus1;
+        }
+        return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_Minus2 + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+    }
+}

@@ -1,0 +1,4 @@
+abstract class TextTransform
+{
+    public abstract string Transform(string input);
+}
