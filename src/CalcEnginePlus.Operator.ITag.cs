@@ -152,7 +152,7 @@ internal sealed class TagOperand : Operand
             string tempString = (this.tagValueService as IStringTagValueService).GetStringValue(
                 this.variableName, out IsOperationSucceeded, out msg);
             this.ErrorMessage = msg;
-            return string.Format(format, tempString);
+            return string.Format(format, tempString, this.ErrorMessage);
         }
 
         double tempResult = this.Result;
@@ -160,7 +160,7 @@ internal sealed class TagOperand : Operand
         {
             return "数据无效";
         }
-        return string.Format(format, tempResult);
+        return string.Format(format, tempResult, this.ErrorMessage);
     }
 
     public override string ToString()

@@ -698,7 +698,7 @@ internal sealed class ExpressionParser
             else
             {
                 // Unknown function
-                if (this.parser.GetFunctionRegistry().IsLookupDisabled())
+                if (this.parser.GetFunctionRegistry().HasLoadError())
                 {
                     currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartPraseUnknownFunction + operatorName + Helper.DelimEqual);
                     SkipSubExpression(tokens);
@@ -706,7 +706,7 @@ internal sealed class ExpressionParser
                 }
 
                 // Look up user defined command in commands dictionary
-                currentOperator = this.parser.GetFunctionRegistry().FindOperator(operatorName);
+                currentOperator = this.parser.GetFunctionRegistry().FindFunction(operatorName);
                 if (currentOperator == null)
                 {
                     currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartPraseUnknownFunction + operatorName + Helper.DelimEqual);

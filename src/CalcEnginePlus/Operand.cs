@@ -294,7 +294,7 @@ namespace CalcEnginePlus
         /// </summary>
         public virtual string FormatResult(string format)
         {
-            return string.Format(format, Result);
+            return string.Format(format, Result, ErrorMessage);
         }
         #endregion
 

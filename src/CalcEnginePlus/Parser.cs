@@ -664,12 +664,12 @@ namespace CalcEnginePlus
             switch (baseExpression.NodeType)
             {
                 case ExpressionType.Equal:
-                    matchingMethod = typeof(EqualityOperator).GetMethod("EqualWrapper", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(object), typeof(object) }, null);
-                    if (matchingMethod == null) throw new CalcEngineException("BinaryExpressionWrapper ToBool EqualWrapper method not found");
+                    matchingMethod = typeof(EqualityOperator).GetMethod("CustomEqualityCompare", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(object), typeof(object) }, null);
+                    if (matchingMethod == null) throw new CalcEngineException("BinaryExpressionWrapper ToBool CustomEqualityCompare method not found");
                     break;
                 case ExpressionType.NotEqual:
-                    matchingMethod = typeof(NotEqualOperator).GetMethod("NotEqualWrapper", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(object), typeof(object) }, null);
-                    if (matchingMethod == null) throw new CalcEngineException("BinaryExpressionWrapper ToBool NotEqualWrapper method not found");
+                    matchingMethod = typeof(NotEqualOperator).GetMethod("CustomInequalityCompare", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(object), typeof(object) }, null);
+                    if (matchingMethod == null) throw new CalcEngineException("BinaryExpressionWrapper ToBool CustomInequalityCompare method not found");
                     break;
                 default:
                     if (baseExpression.NodeType == ExpressionType.AndAlso || baseExpression.NodeType == ExpressionType.OrElse)

@@ -31,8 +31,8 @@ namespace CalcEnginePlus.VectorOperators
 
                 for (DateTime dt = this.End; dt >= this.Start; dt = dt.Add(-this.Step))
                 {
-                    ITimestampedValue valuePreceding = this.SourceVector.LastOrDefault(v => v.Timestamp <= dt);
-                    ITimestampedValue valueFollowing = this.SourceVector.FirstOrDefault(v => v.Timestamp > dt);
+                    ITimestampedValue valuePreceding = this.SourceVector.FirstOrDefault(v => v.Timestamp <= dt);
+                    ITimestampedValue valueFollowing = this.SourceVector.LastOrDefault(v => v.Timestamp > dt);
                     if ((valuePreceding == null) && (valueFollowing != null))
                     {
                         result.Add(new TimestampedValue(dt, valueFollowing.Value));

@@ -31,7 +31,7 @@ namespace CalcEnginePlus.VectorOperators
 
                 for (DateTime dt = this.End; dt >= this.Start; dt = dt.Add(-this.Step))
                 {
-                    ITimestampedValue value = this.SourceVector.FirstOrDefault(v => v.Timestamp > dt);
+                    ITimestampedValue value = this.SourceVector.LastOrDefault(v => v.Timestamp > dt);
                     result.Add(new TimestampedValue(dt, value != null ? value.Value : Double.NaN));
                 }
 

@@ -1,0 +1,137 @@
+namespace CalcEnginePlus
+{
+    /// <summary>
+    /// Named texts of the parser: function names, formats, messages, log texts and exception-data keys.
+    /// </summary>
+    internal static class Resources
+    {
+        #region function names, compared with the lower-case name of a call
+
+        internal const string FunctionName_Sine = "sin";
+        internal const string FunctionName_Asin = "asin";
+        internal const string FunctionName_Cosine = "cos";
+        internal const string FunctionName_ArcCosine = "acos";
+        internal const string FunctionName_LookupFunction5 = "tan";
+        internal const string FunctionName_Atan = "atan";
+        internal const string FunctionName_MakeDate = "makedate";
+        internal const string FunctionName_LookupFunction8 = "date";
+        internal const string FunctionName_Now = "now";
+        internal const string FunctionName_Year = "year";
+        internal const string FunctionName_LookupFunction11 = "month";
+        internal const string FunctionName_Hour = "hourofday";
+        internal const string FunctionName_LookupFunction13 = "day";
+        internal const string FunctionName_Minute = "minute";
+        internal const string FunctionName_Second = "secondofday";
+        internal const string FunctionName_FutureValue = "futurevalue";
+        internal const string FunctionName_NetPresentValue = "netpresentvalue";
+        internal const string FunctionName_LookupFunction18 = "minimum";
+        internal const string FunctionName_Average = "average";
+        internal const string FunctionName_Max = "max";
+        internal const string FunctionName_Min = "min";
+        internal const string FunctionName_Sum = "sum";
+        internal const string FunctionName_LookupFunction23 = "ceiling";
+        internal const string FunctionName_LookupFunction24 = "floor";
+        internal const string FunctionName_Round = "round";
+        internal const string FunctionName_LookupFunction26 = "truncate";
+        internal const string FunctionName_Sinh = "sinh";
+        internal const string FunctionName_HyperbolicCosine = "cosh";
+        internal const string FunctionName_Tanh = "tanh";
+        internal const string FunctionName_LookupFunction29 = "ln";
+        internal const string FunctionName_LogBase = "log";
+        internal const string FunctionName_Log10 = "log10";
+        internal const string FunctionName_Exponential = "exp";
+        internal const string FunctionName_Power = "pow";
+        internal const string FunctionName_LookupFunction34 = "sqrt";
+        internal const string FunctionName_LookupFunction35 = "abs";
+        internal const string FunctionName_If = "iif";
+        internal const string FunctionName_Random = "random";
+
+        #endregion
+
+        internal const string DefaultFormatString = "{0}";
+
+        #region messages
+
+        internal const string NullToken = "No tokens to parse an operand from";
+        internal const string ParserExpectedValue = "The parser expected an operand but found no token";
+        internal const string ParsingOrdersNotGiven = "The parser was given no tokens for an operand.";
+        internal const string ParserExpectedSomething = "The parser expected an operand at the end of the expression.";
+        internal const string ThisNodeAndChilds = "This node of the expression and its children cannot be calculated.";
+        internal const string CheckExpressionAfterParsing = "Check the expression for a missing operand.";
+        internal const string CalcEngine_NullTokenOperand = "A token of the expression is null";
+        internal const string ParenthesisExpressionFail = "Closing parenthesis missing in the sub-expression";
+        internal const string UnaryMinusOperandMissing = "Operand missing after '['";
+        internal const string CloseOperatorFormat = ": closing ']' expected";
+        internal const string CalcEngine_UnsupportRecursive = "Recursive tag reference is not supported: '";
+        internal const string CalcEngine_UnsupportRecursiveVariableId = "' (id ";
+        internal const string TokensArgIsNull = "tokens";
+        internal const string MissingSubexpOpenParen = "Opening parenthesis of the arguments missing";
+        internal const string ClosingParenthesisMissing = "Closing parenthesis missing";
+        internal const string CalcEngine_MissinArgtAfterComma = "Argument missing after a comma";
+        internal const string CalcEngine_EmptyArgument = "Empty argument";
+        internal const string CalcEngine_ArgsClosingParenthesisMissing = "Closing parenthesis of the arguments missing";
+        internal const string ArgsArgIsNull = "args";
+        internal const string ArgumentArgIsNull = "argument";
+        internal const string CalcEngine_NoContextForChildren = "'children' needs the unique id of its parent tag";
+        internal const string CalcEngine_NoTagnameForChildren = "'children' needs the name of its parent tag";
+        internal const string CalcEngine_ChildrenNotResolved = "The child tags could not be found.";
+        internal const string CalcEngine_ChildrenAffected = "The expression that aggregates the children cannot be calculated.";
+        internal const string CalcEngine_ProvideContextId = "Parse the expression with the unique id of its tag.";
+        internal const string CalcEngine_ProvideTagname = "Parse the expression with the name of its tag.";
+        internal const string CalcEngine_StartPraseUnknownFunction = "Unknown function: '";
+        internal const string CalcEngine_NotFoundLeftPara = "Opening parenthesis of the function missing";
+
+        #endregion
+
+        #region log texts
+
+        internal const string CalcEngine_LogSubExpressionMessage1 = "Collect sub-expression";
+        internal const string CalcEngine_LogSubExpressionMessage2 = "Build sub-expression";
+        internal const string CalcEngine_LogParseCoreMessage = "Parse number";
+        internal const string CalcEngine_LogParseCoreMessage2 = "Parse unary operator";
+        internal const string CalcEngine_LogParseCoreMessage3 = "Parse constant";
+        internal const string CalcEngine_LogParseCoreMessage4 = "Get unique id of '";
+        internal const string CalcEngine_LogParseCoreMessage5 = "'";
+        internal const string CalcEngine_LogParseCoreMessage6 = "Create reference to '";
+        internal const string CalcEngine_LogParseCoreMessage7 = "Get sub-expression of '";
+        internal const string CalcEngine_LogParseCoreMessage8 = "Check recursion";
+        internal const string CalcEngine_LogParseCoreMessage9 = "Parse sub-expression '";
+        internal const string CalcEngine_LogParseCoreMessage10 = "' of '";
+        internal const string CalcEngine_LogParseCoreMessage11 = "Reference calculated tag '";
+        internal const string CalcEngine_LogParseCoreMessage12 = "'";
+        internal const string UnhandledOperatorToken1 = "Parse function '";
+        internal const string UnhandledOperatorToken2 = "'";
+        internal const string CalcEngine_ExpectingRegistryTag1 = "Read tag '";
+        internal const string CalcEngine_LastArgumentSuffix = "' (last argument)";
+        internal const string CalcEngine_ArgumentSuffix = "' (argument)";
+        internal const string CalcEngine_MissingArgAfterCommaData = "Argument missing after a comma";
+        internal const string CalcEngine_ReadSubArgs = "Read argument";
+        internal const string CalcEngine_ArgsNotTerminated = "Arguments not terminated";
+        internal const string CalcEngine_LogGetChildTagEntities = "Get child tag entities";
+        internal const string CalcEngine_LogEnumerateChildren = "Enumerate children";
+        internal const string CalcEngine_LogChildTag = "Child tag ";
+        internal const string CalcEngine_LogGetChildTagnames = "Get child tag names";
+        internal const string CalcEngine_LogChildTagname = "Child tag name ";
+        internal const string CalcEngine_LogParseChildTagname = "Parse child tag ";
+        internal const string CalcEngine_LogParseArgument = "Parse argument '";
+        internal const string CalcEngine_Argument0OK = "Argument parsed";
+        internal const string CalcEngine_ParseUnhandledOperator1 = "Find function '";
+        internal const string CalcEngine_ParseUnknownOperator1 = "Parse arguments from ";
+        internal const string CalcEngine_ParseUnknownOperator3 = " tokens";
+        internal const string CalcEngine_GotNoArgsFromReadFunctionArgs = "Arguments read: ";
+        internal const string CalcEngine_ArgumentOfFunctionFailed = "An argument of the function failed";
+        internal const string CalcEngine_MultipleOperandsFromOp = "Append the arguments of '";
+        internal const string CalcEngine_ToEnqueueInOp = "'";
+
+        #endregion
+
+        #region exception-data keys
+
+        internal const string CalcEngine_ParseOperandData = "parser.operand:";
+        internal const string CalcEngine_OriginalData = "parser.arguments:";
+        internal const string CalcEngine_ParseArgumentData = "parser.argument:";
+        internal const string CalcEngine_ParseFunctionData = "parser.function:";
+
+        #endregion
+    }
+}
