@@ -40,7 +40,7 @@ namespace CalcEnginePlus.Tests
         {
             MaintenanceWindow.Run(() =>
             {
-                var e = Assert.Throws<CalcEngineException>(() => new Parser().Parse("2 $ 3"));
+                var e = MaintenanceWindow.Throws(() => new Parser().Parse("2 $ 3"));
                 Assert.Contains("$", e.WhatHappened);
                 Assert.False(string.IsNullOrEmpty(e.WhatIsAffected));
                 Assert.False(string.IsNullOrEmpty(e.WhatToDo));

@@ -49,7 +49,7 @@ namespace CalcEnginePlus.Tests
             MaintenanceWindow.Run(() =>
             {
                 var people = new List<Person>();
-                Assert.Throws<CalcEngineException>(() => new Parser().CreateQueryable(people, "Age =="));
+                MaintenanceWindow.Throws(() => new Parser().CreateQueryable(people, "Age =="));
             });
         }
     }

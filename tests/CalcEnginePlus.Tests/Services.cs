@@ -16,9 +16,20 @@ namespace CalcEnginePlus.Tests
         public static void Run(Action test)
         {
             if (IsOpen)
-                Assert.Throws<CalcEngineException>(test);
+                Assert.Contains("maintenance", Assert.Throws<CalcEngineException>(test).WhatHappened);
             else
                 test();
+        }
+
+        /// <summary>
+        /// Asserts that a parse throws; inside the window its refusal goes on to Run.
+        /// </summary>
+        public static CalcEngineException Throws(Action parse)
+        {
+            var e = Assert.Throws<CalcEngineException>(parse);
+            if (IsOpen)
+                throw e;
+            return e;
         }
     }
 

@@ -111,11 +111,11 @@ namespace CalcEnginePlus.Tests
             MaintenanceWindow.Run(() =>
             {
                 var subs = new SubExpressions();
-                var e = Assert.Throws<CalcEngineException>(() => new Parser(new Tags(), (IHierarchySubExpressionService)subs).Parse("sum(children)"));
+                var e = MaintenanceWindow.Throws(() => new Parser(new Tags(), (IHierarchySubExpressionService)subs).Parse("sum(children)"));
                 Assert.Equal("'children' needs the name of its parent tag", e.Message);
 
                 var contextual = new ContextualSubExpressions();
-                e = Assert.Throws<CalcEngineException>(() => new Parser(new Tags(), contextual).Parse("sum(children)"));
+                e = MaintenanceWindow.Throws(() => new Parser(new Tags(), contextual).Parse("sum(children)"));
                 Assert.Equal("'children' needs the unique id of its parent tag", e.Message);
             });
         }
