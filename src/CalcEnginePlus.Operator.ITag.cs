@@ -150,7 +150,7 @@ internal sealed class TagOperand : Operand
             bool IsOperationSucceeded;
             string msg;
             string tempString = (this.tagValueService as IStringTagValueService).GetStringValue(
-                this.variableName, out IsOperationSucceeded, out msg);
+                this.variableAlias, out IsOperationSucceeded, out msg);
             this.ErrorMessage = msg;
             return string.Format(format, tempString, this.ErrorMessage);
         }

@@ -446,8 +446,9 @@ internal sealed class ExpressionParser
                             foreach (TagTuplet child in children)
                             {
                                 originalArg = Resources.CalcEngine_LogChildTag + child;
-                                this.parser.ParseTagged(tagsOfParentExpressions, child.Tagname, child.UniqueId, child.Expression);
-                                Operand childOperand = this.parser.CreateReference(child.UniqueId, child.Tagname, TextTransform.FormatKind.None);
+                                Operand childOperand = this.parser.ParseTagged(tagsOfParentExpressions, child.Tagname, child.UniqueId, child.Expression);
+                                if (!childOperand.HasError)
+                                    childOperand = this.parser.CreateReference(child.UniqueId, child.Tagname, TextTransform.FormatKind.None);
                                 args.Enqueue(childOperand);
                             }
                         }

@@ -19,11 +19,11 @@ using CalcEnginePlus;
         double iNPer = this.operandList[1].Result;
         double iPmt = this.operandList[2].Result;
         double iPV = 0;
-        int iType = 0;
+        double iType = 0;
         if (this.operandList.Count >= 4)
           iPV = this.operandList[3].Result;
         if (this.operandList.Count == 5)
-          iType = Convert.ToInt32(this.operandList[4].Result);
+          iType = Math.Round(this.operandList[4].Result);
 
         double dRval = 0;
         if (iRate != 0)

@@ -1,9 +1,9 @@
 /*
  * Builds a UTC DateTime from six numeric operands (year, month, day, hour, minute and second) and
  * offers it either as a DateTime or as an OLE Automation date number. GetDateTime evaluates all
- * six operands first, gathers the error messages of the NaN ones, and then attempts construction.
- * Result calls GetDateTime afresh and maps its failure marker, DateTime.MinValue, to NaN. Both
- * text methods print the call back as Date(...) with six arguments.
+ * six operands first, gathers the error messages of the NaN ones and fails, or else attempts
+ * construction. Result calls GetDateTime afresh and maps its failure marker, DateTime.MinValue,
+ * to NaN. Both text methods print the call back as Date(...) with six arguments.
  */
 using System;
 using System.Linq.Expressions;
@@ -28,8 +28,7 @@ internal sealed class LookupFunctionOperator8 : DateOperator    // Date function
         double secondsDbl = operandList[5].Result;
 
         DateTime dt;
-        // This block only gathers messages; construction below is still attempted and decides the
-        // returned value.
+        // This block gathers the messages of the NaN operands and returns the failure marker.
         if (double.IsNaN(yearDbl) || double.IsNaN(monthDbl) || double.IsNaN(dayDbl) ||
             double.IsNaN(hourDbl) || double.IsNaN(minutesDbl) || double.IsNaN(secondsDbl))
         {
@@ -67,12 +66,13 @@ internal sealed class LookupFunctionOperator8 : DateOperator    // Date function
                 ErrorMessage += s + operandList[5].ErrorMessage;
                 s = " ";
             }
+            return DateTime.MinValue;
         }
 
         try
         {
             // Convert.ToInt32 rounds halves to even, so a month of 2.5 becomes 2 and 3.5 becomes
-            // 4; NaN or out-of-range fields throw here.
+            // 4; out-of-range fields throw here.
             dt = new DateTime(Convert.ToInt32(yearDbl), Convert.ToInt32(monthDbl), Convert.ToInt32(dayDbl),
                               Convert.ToInt32(hourDbl), Convert.ToInt32(minutesDbl), Convert.ToInt32(secondsDbl), kind);
         }

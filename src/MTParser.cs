@@ -125,8 +125,8 @@ internal sealed class OrOperator2 : Operator
                 return double.NaN;
             }
 
-            int leftValue = Convert.ToInt32(left);
-            int rightValue = Convert.ToInt32(right);
+            double leftValue = Math.Round(left);
+            double rightValue = Math.Round(right);
             if (leftValue != 0)
                 return 1d;
             if (leftValue == 0 && rightValue == 0)
@@ -150,6 +150,10 @@ internal sealed class OrOperator2 : Operator
         Expression leftExpression = left.BuildExpression(parameters);
         Expression rightExpression = right.BuildExpression(parameters);
         AlignParameters(ref leftExpression, ref rightExpression);
+        if (leftExpression.Type == typeof(double))
+            leftExpression = Expression.NotEqual(Expression.Call(typeof(Math), "Round", null, leftExpression), Expression.Constant(0d));
+        if (rightExpression.Type == typeof(double))
+            rightExpression = Expression.NotEqual(Expression.Call(typeof(Math), "Round", null, rightExpression), Expression.Constant(0d));
         return Expression.OrElse(leftExpression, rightExpression);
     }
 
@@ -207,6 +211,7 @@ internal sealed class DivideOperator : Operator
                 }
                 if (double.IsNaN(divisor))
                     ErrorMessage = ErrorMessage + separator + operandList[1].ErrorMessage;
+                return double.NaN;
             }
 
             if (0d == divisor)
@@ -404,11 +409,15 @@ internal sealed class NetPresentValueOperator : Operator
                 return double.NaN;
 
             double rate = operandList[0].Result;
+            if (double.IsNaN(rate))
+                ErrorMessage += operandList[0].ErrorMessage;
             double discountBase = 1d + rate;
             double presentValue = 0d;
             for (int period = 1; period < operandList.Count; period++)
             {
                 double cashFlow = operandList[period].Result;
+                if (double.IsNaN(cashFlow))
+                    ErrorMessage += operandList[period].ErrorMessage;
                 presentValue += cashFlow / Math.Pow(discountBase, period);
             }
             return presentValue;
@@ -636,7 +645,15 @@ internal sealed class RoundOperator : Operator
                 return double.NaN;
             }
 
-            return Math.Round(value, (int)decimals);
+            try
+            {
+                return Math.Round(value, (int)decimals);
+            }
+            catch (ArgumentOutOfRangeException ex)
+            {
+                ErrorMessage = ex.Message;
+                return double.NaN;
+            }
         }
     }
 
@@ -645,7 +662,10 @@ internal sealed class RoundOperator : Operator
         if (operandList.Count == 0)
             return ResourceStrings.io(1746004047);
 
-        return ResourceStrings.io(1746004079) + operandList[0] + ResourceStrings.io(1745993972);
+        if (1 == operandList.Count)
+            return ResourceStrings.io(1746004079) + operandList[0] + ResourceStrings.io(1745993972);
+
+        return ResourceStrings.io(1746004079) + operandList[0] + ResourceStrings.io(1745994049) + operandList[1] + ResourceStrings.io(1745993972);
     }
 
     public override string ToStringWithEscapedTags()
@@ -653,7 +673,10 @@ internal sealed class RoundOperator : Operator
         if (operandList.Count == 0)
             return ResourceStrings.io(1746004047);
 
-        return ResourceStrings.io(1746004079) + operandList[0].ToStringWithEscapedTags() + ResourceStrings.io(1745993972);
+        if (1 == operandList.Count)
+            return ResourceStrings.io(1746004079) + operandList[0].ToStringWithEscapedTags() + ResourceStrings.io(1745993972);
+
+        return ResourceStrings.io(1746004079) + operandList[0].ToStringWithEscapedTags() + ResourceStrings.io(1745994049) + operandList[1].ToStringWithEscapedTags() + ResourceStrings.io(1745993972);
     }
 }
 
@@ -872,6 +895,7 @@ internal sealed class CustomFunctionLoader
     private void LoadFunctions(string name)
     {
         fileName = name;
+        loadError = string.Empty;
         singleArgOpaqueNames = new List<string>();
         multiArgOpaqueNames = new List<string>();
         if (string.IsNullOrEmpty(name))

@@ -76,7 +76,7 @@ using CalcEnginePlus;
         return Encoding.UTF8.GetString(new byte[] { 68, 97, 116, 101, 40 }) + this.operandList[0].ToString() + Encoding.UTF8.GetString(new byte[] { 44, 32 }) + this.operandList[1].ToString() + Encoding.UTF8.GetString(new byte[] { 44, 32 }) + this.operandList[2].ToString() + Encoding.UTF8.GetString(new byte[] { 44, 32, 124, 68, 35, 32, 84, 105, 109, 101, 122, 111, 110, 101, 35, 41 });
       }
 
-      int z = Convert.ToInt32(this.operandList[3].Result);
+      double z = Math.Round(this.operandList[3].Result);
       string zone = Encoding.UTF8.GetString(new byte[] { 85, 84, 67 });
       if (1 == z)
         zone = Encoding.UTF8.GetString(new byte[] { 108, 111, 99, 97, 108 });
@@ -99,7 +99,7 @@ using CalcEnginePlus;
         return Encoding.UTF8.GetString(new byte[] { 68, 97, 116, 101, 40 }) + this.operandList[0].ToStringWithEscapedTags() + Encoding.UTF8.GetString(new byte[] { 44, 32 }) + this.operandList[1].ToStringWithEscapedTags() + Encoding.UTF8.GetString(new byte[] { 44, 32 }) + this.operandList[2].ToStringWithEscapedTags() + Encoding.UTF8.GetString(new byte[] { 44, 32, 124, 68, 35, 32, 84, 105, 109, 101, 122, 111, 110, 101, 35, 41 });
       }
 
-      int z = Convert.ToInt32(this.operandList[3].Result);
+      double z = Math.Round(this.operandList[3].Result);
       string zone = Encoding.UTF8.GetString(new byte[] { 85, 84, 67 });
       if (1 == z)
         zone = Encoding.UTF8.GetString(new byte[] { 108, 111, 99, 97, 108 });

@@ -1,6 +1,6 @@
 /*
  * Evaluates a logical AND of two operands and returns 1 or 0, treating each operand as true when
- * it rounds to a nonzero integer. It is flagged as a boolean operator and shares the
+ * it rounds to a nonzero number. It is flagged as a boolean operator and shares the
  * argument-count check, NaN error gathering and custom-function rejection used by the arithmetic
  * operators here. The compiled path emits a short-circuit AndAlso node after AlignParameters. The
  * string methods build the text from FunctionEncoding pieces and differ only in how operands are
@@ -56,11 +56,10 @@ internal sealed class NotEqualOperator2 : Operator
                 }
                 return double.NaN;
             }
-            // Convert.ToInt32 rounds to the nearest integer, with halves going to even. So 0.4 and
-            // 0.5 count as false, while 0.6 and 1.5 count as true. Values outside the Int32 range
-            // throw OverflowException.
-            int i1 = Convert.ToInt32(d);
-            int i2 = Convert.ToInt32(d2);
+            // Math.Round rounds to the nearest integer, with halves going to even. So 0.4 and 0.5
+            // count as false, while 0.6 and 1.5 count as true.
+            double i1 = Math.Round(d);
+            double i2 = Math.Round(d2);
             // A zero left side fixes the result at 0 whatever the right value is.
             if (i1 == 0)
             {
@@ -107,9 +106,13 @@ internal sealed class NotEqualOperator2 : Operator
 
         this.AlignParameters(ref expression1, ref expression2);
 
-        // Expression.AndAlso accepts only boolean operands or a type with user-defined true/false
-        // operators, so the aligned subexpressions must be such a type for this node to build.
-        // When run, the right side is skipped if the left is false.
+        // Expression.AndAlso accepts only boolean operands, so a double operand becomes true when it
+        // rounds to a nonzero number, as in Result. When run, the right side is skipped if the left
+        // is false.
+        if (expression1.Type == typeof(double))
+            expression1 = Expression.NotEqual(Expression.Call(typeof(Math), "Round", null, expression1), Expression.Constant(0d));
+        if (expression2.Type == typeof(double))
+            expression2 = Expression.NotEqual(Expression.Call(typeof(Math), "Round", null, expression2), Expression.Constant(0d));
         return Expression.AndAlso(expression1, expression2);
     }
     /// <summary>

@@ -27,6 +27,7 @@ sealed class PowerOperator : Operator
                     sep = "; ";
                 }
                 if (double.IsNaN(d2)) ErrorMessage = ErrorMessage + sep + operandList[1].ErrorMessage;
+                return double.NaN;
             }
 
             return Math.Pow(d1, d2);

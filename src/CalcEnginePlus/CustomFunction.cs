@@ -86,7 +86,7 @@ namespace CalcEnginePlus
                     functionString += ",";
                 }
 
-                if (operandList.Count < i)
+                if (operandList[i] == null)
                 {
                     // If an operand is missing, print a missing string - case 147030
                     functionString += "[NO ARGUMENT]";
@@ -112,7 +112,7 @@ namespace CalcEnginePlus
                     functionString += ",";
                 }
 
-                if (operandList.Count < i)
+                if (operandList[i] == null)
                 {
                     // If an operand is missing, print a missing string - case 147030
                     functionString += "[NO ARGUMENT]";

@@ -272,6 +272,7 @@ namespace CalcEnginePlus
             switch (typeCode)
             {
                 case TypeCode.Byte:
+                case TypeCode.SByte:
                 case TypeCode.Int16:
                 case TypeCode.UInt16:
                 case TypeCode.Int32:

@@ -367,7 +367,7 @@ namespace CalcEnginePlus
 
                     if (!(firstOperator is EntityReference))
                     {
-                        if (_expressionCache.Count >= 50)
+                        if (_expressionCache.Count >= 50 && !_expressionCache.ContainsKey(callKey))
                         {
                             throw new CalcEngineException("Sorry! You had reached the limits of the maximum number of attributes used in your query of " + 50 + " attributes. The limit is set to 50 to limit the requests from unnecessarily using up the temporary memory of the server for multiple users of CalcEngine");
                         }

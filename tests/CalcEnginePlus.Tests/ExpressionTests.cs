@@ -129,6 +129,10 @@ namespace CalcEnginePlus.Tests
                 var notAComparison = parser.Parse("iif(1, 10, 20)");
                 Assert.True(double.IsNaN(notAComparison.Result));
                 Assert.Equal("The first operand must be a Boolean expression.", notAComparison.ErrorMessage);
+
+                var negativeDecimals = parser.Parse("round(25, -1)");
+                Assert.True(double.IsNaN(negativeDecimals.Result));
+                Assert.Contains("digits", negativeDecimals.ErrorMessage);
             });
         }
 
@@ -151,7 +155,27 @@ namespace CalcEnginePlus.Tests
 
                 var date = parser.Parse("date(2024, 5, 17, 13, 45, 30)");
                 Assert.Equal("2024-05-17 13:45", date.FormatResult("yyyy-MM-dd HH:mm"));
+
+                Assert.Contains("digits", parser.Parse("round(x, digits)").ToString());
+                var utc = parser.Parse("makedate(2024, 5, 17, 0)");
+                var noZone = parser.Parse("makedate(2024, 5, 17, zone)");
+                Assert.Equal(utc.ToString(), noZone.ToString());
+                Assert.Equal(utc.ToStringWithEscapedTags(), noZone.ToStringWithEscapedTags());
             });
+        }
+
+        private class Scale : CustomFunction
+        {
+            public override double Result => 0;
+        }
+
+        [Fact]
+        public void CustomFunction_PrintsAMissingOperand()
+        {
+            var function = new Scale();
+            function.operandList.Add(null);
+            Assert.Equal("Scale([NO ARGUMENT])", function.ToString());
+            Assert.Equal("Scale([NO ARGUMENT])", function.ToStringWithEscapedTags());
         }
 
         [Fact]

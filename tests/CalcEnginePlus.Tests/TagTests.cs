@@ -18,6 +18,15 @@ namespace CalcEnginePlus.Tests
 
                 Assert.Equal(5, parser.Parse("sum(sqrt(x), 1)").Result);
                 Assert.Equal(">Result = pump 7\n>Error = ", parser.Parse("name").FormatResult());
+
+                // A tag known by unique id is read under that id, as number and as text
+                var contextual = new ContextualSubExpressions();
+                contextual.Entries.Add((null, new TagTuplet(7, "pump", null)));
+                tags.Values["7"] = 3;
+                tags.Texts["7"] = "pump 7";
+                var byId = new Parser(tags, contextual).Parse("pump");
+                Assert.Equal(3, byId.Result);
+                Assert.Equal(">Result = pump 7\n>Error = ", byId.FormatResult());
             });
         }
 
@@ -31,6 +40,10 @@ namespace CalcEnginePlus.Tests
                 Assert.True(double.IsNaN(missing.Result));
                 Assert.Equal("no such tag", missing.ErrorMessage);
                 Assert.Equal(">Result = NaN\n>Error = no such tag", missing.FormatResult());
+                var date = new Parser(tags).Parse("date(y, 5, 17, 13, 45, 30)");
+                Assert.True(double.IsNaN(date.Result));
+                Assert.Equal("no such tag", date.ErrorMessage);
+                Assert.True(double.IsNaN(new Parser(tags).Parse("futurevalue(0.1, 10, -100, 0, y)").Result));
 
                 tags.NotFoundMessage = null;
                 var silent = new Parser(tags).Parse("sqrt(y)");
@@ -58,6 +71,13 @@ namespace CalcEnginePlus.Tests
 
                 parser.Parse("T", "sum(A, 2)");
                 Assert.Equal(7, parser.Parse("sum(T, 1)").Result);
+
+                // With 50 tags kept, a kept tag can still be parsed again; a new one is refused
+                var full = new Parser(tags);
+                for (int i = 0; i < 50; i++)
+                    full.Parse("T" + i, "1");
+                Assert.Equal(2, full.Parse("T0", "2").Result);
+                Assert.Contains("limits", MaintenanceWindow.Throws(() => full.Parse("T50", "1")).Message);
             });
         }
 

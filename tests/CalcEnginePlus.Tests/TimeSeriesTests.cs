@@ -25,6 +25,14 @@ namespace CalcEnginePlus.Tests
             return SeriesOf((20, 0), (10, 100), (0, 0));
         }
 
+        // One point at T0 whose value is empty
+        private static TimeSeriesVector EmptyValue()
+        {
+            var vector = new TimeSeriesVector();
+            vector.Add(T0, null);
+            return vector;
+        }
+
         private static double?[] Values(Vector<ITimestampedValue> result)
         {
             return result.Select(v => v.Value).ToArray();
@@ -50,6 +58,7 @@ namespace CalcEnginePlus.Tests
         {
             var result = new VectorMax(T0, T0.AddMinutes(20), TimeSpan.FromMinutes(10), SeriesOf((20, 0), (15, 40), (10, 100), (0, 0))).VectorResult;
             Assert.Equal(new double?[] { 40, 100, 0 }, Values(result));
+            Assert.Equal(new double?[] { double.NaN }, Values(new VectorMax(T0, T0, TimeSpan.FromMinutes(10), EmptyValue()).VectorResult));
         }
 
         [Fact]
@@ -57,6 +66,7 @@ namespace CalcEnginePlus.Tests
         {
             var result = new VectorMin(T0, T0.AddMinutes(20), TimeSpan.FromMinutes(10), SeriesOf((20, 0), (15, 40), (10, 100), (0, 0))).VectorResult;
             Assert.Equal(new double?[] { 0, 100, 0 }, Values(result));
+            Assert.Equal(new double?[] { double.NaN }, Values(new VectorMin(T0, T0, TimeSpan.FromMinutes(10), EmptyValue()).VectorResult));
         }
 
         [Fact]

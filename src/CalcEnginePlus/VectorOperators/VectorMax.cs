@@ -40,7 +40,7 @@ namespace CalcEnginePlus.VectorOperators
                     }
                     else
                     {
-                        result.Add(new TimestampedValue(dt, individualPeriod.Max(v => v.Value).Value));
+                        result.Add(new TimestampedValue(dt, individualPeriod.Max(v => v.Value) ?? Double.NaN));
                     }
                 }
 

@@ -39,7 +39,7 @@ namespace CalcEnginePlus.VectorOperators
                     }
                     else
                     {
-                        result.Add(new TimestampedValue(dt, individualPeriod.Min(v => v.Value).Value));
+                        result.Add(new TimestampedValue(dt, individualPeriod.Min(v => v.Value) ?? Double.NaN));
                     }
                 }
 
