@@ -123,9 +123,9 @@ internal sealed class NotEqualOperator : Operator
 /// <summary>
 /// 表示求次幂
 /// </summary>
-internal sealed class PowerOperator2 : Operator
+internal sealed class InfixPowerOperator : Operator
 {
-    public PowerOperator2()
+    public InfixPowerOperator()
     {
         this.minArgs = 2;
         this.maxArgs = 2;

@@ -560,9 +560,9 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new ArcCosineOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction5)
+            else if (functionName == Resources.FunctionName_Tangent)
             {
-                currentOperator = new LookupFunctionOperator5();
+                currentOperator = new TangentOperator();
             }
             else if (functionName == Resources.FunctionName_Atan)
             {
@@ -572,9 +572,9 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new MakeDateOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction8)
+            else if (functionName == Resources.FunctionName_Date)
             {
-                currentOperator = new LookupFunctionOperator8();
+                currentOperator = new DateFunctionOperator();
             }
             else if (functionName == Resources.FunctionName_Now)
             {
@@ -584,17 +584,17 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new YearOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction11)
+            else if (functionName == Resources.FunctionName_Month)
             {
-                currentOperator = new LookupFunctionOperator11();
+                currentOperator = new MonthOperator();
             }
             else if (functionName == Resources.FunctionName_Hour)
             {
                 currentOperator = new HourOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction13)
+            else if (functionName == Resources.FunctionName_Day)
             {
-                currentOperator = new LookupFunctionOperator13();
+                currentOperator = new DayOperator();
             }
             else if (functionName == Resources.FunctionName_Minute)
             {
@@ -612,9 +612,9 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new NetPresentValueOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction18)
+            else if (functionName == Resources.FunctionName_Minimum)
             {
-                currentOperator = new LookupFunctionOperator18();
+                currentOperator = new MinimumOperator();
             }
             else if (functionName == Resources.FunctionName_Average)
             {
@@ -632,21 +632,21 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new SumOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction23)
+            else if (functionName == Resources.FunctionName_Ceiling)
             {
-                currentOperator = new LookupFunctionOperator23();
+                currentOperator = new CeilingOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction24)
+            else if (functionName == Resources.FunctionName_Floor)
             {
-                currentOperator = new LookupFunctionOperator24();
+                currentOperator = new FloorOperator();
             }
             else if (functionName == Resources.FunctionName_Round)
             {
                 currentOperator = new RoundOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction26)
+            else if (functionName == Resources.FunctionName_Truncate)
             {
-                currentOperator = new LookupFunctionOperator26();
+                currentOperator = new TruncateOperator();
             }
             else if (functionName == Resources.FunctionName_Sinh)
             {
@@ -660,9 +660,9 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new TanhOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction29)
+            else if (functionName == Resources.FunctionName_NaturalLog)
             {
-                currentOperator = new LookupFunctionOperator29();
+                currentOperator = new NaturalLogOperator();
             }
             else if (functionName == Resources.FunctionName_LogBase)
             {
@@ -680,13 +680,13 @@ internal sealed class ExpressionParser
             {
                 currentOperator = new PowerOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction34)
+            else if (functionName == Resources.FunctionName_SquareRoot)
             {
-                currentOperator = new LookupFunctionOperator34();
+                currentOperator = new SquareRootOperator();
             }
-            else if (functionName == Resources.FunctionName_LookupFunction35)
+            else if (functionName == Resources.FunctionName_AbsoluteValue)
             {
-                currentOperator = new LookupFunctionOperator35();
+                currentOperator = new AbsoluteValueOperator();
             }
             else if (functionName == Resources.FunctionName_If)
             {

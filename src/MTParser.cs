@@ -92,9 +92,9 @@ internal sealed class AverageOperator : Operator
 /// <summary>
 /// Logical or of two arguments.
 /// </summary>
-internal sealed class OrOperator2 : Operator
+internal sealed class LogicalOrOperator : Operator
 {
-    public OrOperator2()
+    public LogicalOrOperator()
     {
         minArgs = 2L;
         maxArgs = 2L;

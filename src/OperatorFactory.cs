@@ -67,8 +67,8 @@ sealed class OperatorFactory
         if (key == ResourceStrings.GetString(1746001010)) return new SubtractOperator();
         if (key == ResourceStrings.GetString(1745996572)) return new GreaterThanOperator();
         if (key == ResourceStrings.GetString(1745995278)) return new DivideOperator();
-        if (key == ResourceStrings.GetString(1746000994)) return new PowerOperator2();
-        if (key == ResourceStrings.GetString(1746000921)) return new PowerOperator2();
+        if (key == ResourceStrings.GetString(1746000994)) return new InfixPowerOperator();
+        if (key == ResourceStrings.GetString(1746000921)) return new InfixPowerOperator();
         if (key == ResourceStrings.GetString(1746001002)) return new ModulusOperator();
         if (key == ResourceStrings.GetString(1745994003)) return new LengthOperator();
         if (key == ResourceStrings.GetString(1745995804)) return new GreaterOrEqualOperator();
@@ -77,12 +77,12 @@ sealed class OperatorFactory
         if (key == ResourceStrings.GetString(1745996891)) return new NotEqualOperator();
         if (key == "==") return new EqualityOperator();
         if (key == ResourceStrings.GetString(1746000913)) return new EqualityOperator();
-        if (key == ResourceStrings.GetString(1745994640)) return new NotEqualOperator2();
-        if (key == ResourceStrings.GetString(1746000905)) return new NotEqualOperator2();
-        if (key == ResourceStrings.GetString(1745994564)) return new OrOperator2();
-        if (key == ResourceStrings.GetString(1746000903)) return new OrOperator2();
+        if (key == ResourceStrings.GetString(1745994640)) return new LogicalAndOperator();
+        if (key == ResourceStrings.GetString(1746000905)) return new LogicalAndOperator();
+        if (key == ResourceStrings.GetString(1745994564)) return new LogicalOrOperator();
+        if (key == ResourceStrings.GetString(1746000903)) return new LogicalOrOperator();
         if (key == "&") return new BitwiseAndOperator();
-        if (key == ResourceStrings.GetString(1745994417)) return new OrOperator();
+        if (key == ResourceStrings.GetString(1745994417)) return new BitwiseOrOperator();
         if (key == ResourceStrings.GetString(1746000958)) return new XorOperator();
 
         throw new CalcEngineException(ResourceStrings.GetString(1746001276))

@@ -2,9 +2,9 @@ using System;
 using System.Text;
 using CalcEnginePlus;
 
-  internal sealed class OrOperator : Operator {
+  internal sealed class BitwiseOrOperator : Operator {
     // ********************************************
-    public OrOperator() {
+    public BitwiseOrOperator() {
       this.minArgs = 2;
       this.maxArgs = 2;
       this.precedence = 6;

@@ -12,9 +12,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Class to support Day function. The Day function will find the day of the month of a date.
 /// </summary>
-internal sealed class LookupFunctionOperator13 : Operator
+internal sealed class DayOperator : Operator
 {
-    public LookupFunctionOperator13()
+    public DayOperator()
     {
         base.minArgs = 1;
         // Exactly one argument is accepted, with the same precedence 100 as the other

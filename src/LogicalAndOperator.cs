@@ -14,9 +14,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Class to support the logical AND function.
 /// </summary>
-internal sealed class NotEqualOperator2 : Operator
+internal sealed class LogicalAndOperator : Operator
 {
-    public NotEqualOperator2()
+    public LogicalAndOperator()
     {
         this.minArgs = 2;
         this.maxArgs = 2;

@@ -4,9 +4,9 @@
 using System;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator5 : Operator    // Tangens function
+internal sealed class TangentOperator : Operator    // Tangens function
 {
-    public LookupFunctionOperator5() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public TangentOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

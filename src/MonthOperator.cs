@@ -6,9 +6,9 @@ using System;
 using System.Linq.Expressions;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator11 : Operator    // Month number in passed date
+internal sealed class MonthOperator : Operator    // Month number in passed date
 {
-    public LookupFunctionOperator11() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public MonthOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

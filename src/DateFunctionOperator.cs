@@ -9,9 +9,9 @@ using System;
 using System.Linq.Expressions;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator8 : DateOperator    // Date function
+internal sealed class DateFunctionOperator : DateOperator    // Date function
 {
-    public LookupFunctionOperator8() { minArgs = 6; maxArgs = 6; precedence = 100; }
+    public DateFunctionOperator() { minArgs = 6; maxArgs = 6; precedence = 100; }
     public override DateTime GetDateTime()
     {
         if (!ClearErrorAndCheckArgCounts())

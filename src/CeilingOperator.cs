@@ -5,9 +5,9 @@
 using System;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator23 : Operator    // Ceiling (round up) function
+internal sealed class CeilingOperator : Operator    // Ceiling (round up) function
 {
-    public LookupFunctionOperator23() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public CeilingOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

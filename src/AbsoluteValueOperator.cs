@@ -5,9 +5,9 @@
 using System;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator35 : Operator    // Absolute value function
+internal sealed class AbsoluteValueOperator : Operator    // Absolute value function
 {
-    public LookupFunctionOperator35() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public AbsoluteValueOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

@@ -11,9 +11,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Class to support the natural logarithm function.
 /// </summary>
-internal sealed class LookupFunctionOperator29 : Operator
+internal sealed class NaturalLogOperator : Operator
 {
-    public LookupFunctionOperator29()
+    public NaturalLogOperator()
     {
         base.minArgs = 1;
         base.maxArgs = 1;

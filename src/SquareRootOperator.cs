@@ -4,9 +4,9 @@
 using System;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator34 : Operator    // Square root function
+internal sealed class SquareRootOperator : Operator    // Square root function
 {
-    public LookupFunctionOperator34() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public SquareRootOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

@@ -12,9 +12,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Class to support Truncate function. The Truncate function will find the integer of a number.
 /// </summary>
-internal sealed class LookupFunctionOperator26 : Operator
+internal sealed class TruncateOperator : Operator
 {
-    public LookupFunctionOperator26()
+    public TruncateOperator()
     {
         // Exactly one argument is accepted. Precedence 100 is the level the other single-argument
         // functions in this set also use.

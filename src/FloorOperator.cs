@@ -5,9 +5,9 @@
 using System;
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator24 : Operator    // Floor (round down) function
+internal sealed class FloorOperator : Operator    // Floor (round down) function
 {
-    public LookupFunctionOperator24() { minArgs = 1; maxArgs = 1; precedence = 100; }
+    public FloorOperator() { minArgs = 1; maxArgs = 1; precedence = 100; }
     public override double Result
     {
         get

@@ -4,9 +4,9 @@
  */
 using CalcEnginePlus;
 
-internal sealed class LookupFunctionOperator18 : Operator    // Minimum function
+internal sealed class MinimumOperator : Operator    // Minimum function
 {
-    public LookupFunctionOperator18() { minArgs = 2; maxArgs = 3; precedence = 100; } // if max is not specified: double.MaxValue
+    public MinimumOperator() { minArgs = 2; maxArgs = 3; precedence = 100; } // if max is not specified: double.MaxValue
     public override double Result
     {
         get
