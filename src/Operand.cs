@@ -5,37 +5,37 @@ using CalcEnginePlus.Utility;
 sealed class TokenDescriptor
 {
     public static int None = 0;
-    public static int Low = 1;
-    public static int Medium = 2;
-    public static int High = 3;
-    public static int Critical = 4;
-    public static int Eight = 8;
-    public static int Sixteen = 16;
-    public static int ThirtyTwo = 32;
+    public static int OpenParenthesis = 1;
+    public static int CloseParenthesis = 2;
+    public static int Comma = 3;
+    public static int Number = 4;
+    public static int Sign = 8;
+    public static int OperatorSymbol = 16;
+    public static int OpaqueArgument = 32;
 
     public string Text;
-    public int Level;
-    public bool IsFlagged;
+    public int Kind;
+    public bool IsDroppedBeforeNumber;
 
     public TokenDescriptor(string text)
     {
         Text = text;
-        Level = None;
-        IsFlagged = false;
+        Kind = None;
+        IsDroppedBeforeNumber = false;
     }
 
-    public TokenDescriptor(string text, int level)
+    public TokenDescriptor(string text, int kind)
     {
         Text = text;
-        Level = level;
-        IsFlagged = false;
+        Kind = kind;
+        IsDroppedBeforeNumber = false;
     }
 
-    public TokenDescriptor(string text, int level, bool isFlagged)
+    public TokenDescriptor(string text, int kind, bool isDroppedBeforeNumber)
     {
         Text = text;
-        Level = level;
-        IsFlagged = isFlagged;
+        Kind = kind;
+        IsDroppedBeforeNumber = isDroppedBeforeNumber;
     }
 
     public override string ToString()

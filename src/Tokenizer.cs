@@ -42,7 +42,7 @@ internal sealed class Tokenizer
 
         char c = (char)_codePeek;
         if (char.IsDigit(c) || (c == '.' && IsDigitAt(position + 1)))
-            return new TokenDescriptor(ReadNumber(), TokenDescriptor.Critical);
+            return new TokenDescriptor(ReadNumber(), TokenDescriptor.Number);
         if (IsNameCharacter(c))
             return ReadName();
 
@@ -51,21 +51,21 @@ internal sealed class Tokenizer
             case '(':
             case '{':
                 position++;
-                return new TokenDescriptor(Helper.ParenthesisOpenedToken, TokenDescriptor.Low);
+                return new TokenDescriptor(Helper.ParenthesisOpenedToken, TokenDescriptor.OpenParenthesis);
             case ')':
             case '}':
                 position++;
-                return new TokenDescriptor(Helper.ParenthesisClosedToken, TokenDescriptor.Medium);
+                return new TokenDescriptor(Helper.ParenthesisClosedToken, TokenDescriptor.CloseParenthesis);
             case ',':
                 position++;
-                return new TokenDescriptor(",", TokenDescriptor.High);
+                return new TokenDescriptor(",", TokenDescriptor.Comma);
             case '+':
                 // A plus sign before a number is dropped
                 position++;
-                return new TokenDescriptor("+", TokenDescriptor.Eight | TokenDescriptor.Sixteen, true);
+                return new TokenDescriptor("+", TokenDescriptor.Sign | TokenDescriptor.OperatorSymbol, true);
             case '-':
                 position++;
-                return new TokenDescriptor("-", TokenDescriptor.Eight | TokenDescriptor.Sixteen);
+                return new TokenDescriptor("-", TokenDescriptor.Sign | TokenDescriptor.OperatorSymbol);
             case '\'':
                 return new TokenDescriptor(ReadString());
         }
@@ -84,7 +84,7 @@ internal sealed class Tokenizer
             int start = position;
             while (position < text.Length && OperatorCharacters.IndexOf(text[position]) >= 0)
                 position++;
-            return new TokenDescriptor(text.Substring(start, position - start), TokenDescriptor.Sixteen);
+            return new TokenDescriptor(text.Substring(start, position - start), TokenDescriptor.OperatorSymbol);
         }
 
         throw new FormatException("Unexpected character '" + c + "' at position " + position);
@@ -173,19 +173,19 @@ internal sealed class Tokenizer
             if (text[i] == '(')
             {
                 if (depth++ == 0)
-                    pendingTokens.Enqueue(new TokenDescriptor(Helper.ParenthesisOpenedToken, TokenDescriptor.Low));
+                    pendingTokens.Enqueue(new TokenDescriptor(Helper.ParenthesisOpenedToken, TokenDescriptor.OpenParenthesis));
             }
             else if (text[i] == ')' && --depth == 0)
             {
                 AddOpaqueArgument(argumentStart, i);
-                pendingTokens.Enqueue(new TokenDescriptor(Helper.ParenthesisClosedToken, TokenDescriptor.Medium));
+                pendingTokens.Enqueue(new TokenDescriptor(Helper.ParenthesisClosedToken, TokenDescriptor.CloseParenthesis));
                 position = i + 1;
                 return;
             }
             else if (text[i] == ',' && depth == 1 && !singleArg)
             {
                 AddOpaqueArgument(argumentStart, i);
-                pendingTokens.Enqueue(new TokenDescriptor(",", TokenDescriptor.High));
+                pendingTokens.Enqueue(new TokenDescriptor(",", TokenDescriptor.Comma));
                 argumentStart = i + 1;
             }
         }
@@ -197,7 +197,7 @@ internal sealed class Tokenizer
     {
         string argument = text.Substring(start, end - start).Trim();
         if (argument.Length > 0)
-            pendingTokens.Enqueue(new TokenDescriptor(argument, TokenDescriptor.ThirtyTwo));
+            pendingTokens.Enqueue(new TokenDescriptor(argument, TokenDescriptor.OpaqueArgument));
     }
 
     private string ReadString()

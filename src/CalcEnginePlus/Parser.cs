@@ -447,7 +447,7 @@ namespace CalcEnginePlus
             while (tokenizedToken.Count > 0)
             {
                 var token = tokenizedToken.Dequeue();
-                if ((token.Level & TokenDescriptor.Eight) == TokenDescriptor.Eight)
+                if ((token.Kind & TokenDescriptor.Sign) == TokenDescriptor.Sign)
                 {
                     nextToken = null;
                     try
@@ -458,11 +458,11 @@ namespace CalcEnginePlus
 
                     if (nextToken != null)
                     {
-                        if (nextToken.Level == TokenDescriptor.Critical)
+                        if (nextToken.Kind == TokenDescriptor.Number)
                         {
-                            if (index == 0 || previousType == TokenDescriptor.Low || (previousType & TokenDescriptor.Sixteen) == TokenDescriptor.Sixteen || previousType == TokenDescriptor.High)
+                            if (index == 0 || previousType == TokenDescriptor.OpenParenthesis || (previousType & TokenDescriptor.OperatorSymbol) == TokenDescriptor.OperatorSymbol || previousType == TokenDescriptor.Comma)
                             {
-                                if (!token.IsFlagged)
+                                if (!token.IsDroppedBeforeNumber)
                                 {
                                     postFixRpn.Enqueue(token.Text + nextToken.Text);
                                 }
@@ -472,41 +472,41 @@ namespace CalcEnginePlus
                                 }
                                 tokenizedToken.Dequeue();
 
-                                previousType = TokenDescriptor.Critical;
+                                previousType = TokenDescriptor.Number;
                             }
                             else
                             {
                                 postFixRpn.Enqueue(token.Text);
 
-                                previousType = token.Level;
+                                previousType = token.Kind;
                             }
                         }
                         else
                         {
                             postFixRpn.Enqueue(token.Text);
 
-                            previousType = token.Level;
+                            previousType = token.Kind;
                         }
                     }
                     else
                     {
                         postFixRpn.Enqueue(token.Text);
 
-                        previousType = token.Level;
+                        previousType = token.Kind;
                     }
                 }
-                else if ((token.Level & TokenDescriptor.ThirtyTwo) == TokenDescriptor.ThirtyTwo)
+                else if ((token.Kind & TokenDescriptor.OpaqueArgument) == TokenDescriptor.OpaqueArgument)
                 {
                     postFixRpn.Enqueue("\"" + token.Text + "\"");
 
-                    previousType = token.Level;
+                    previousType = token.Kind;
                 }
                 else
                 {
                     //All other token types our add them directly to the queue
                     postFixRpn.Enqueue(token.Text);
 
-                    previousType = token.Level;
+                    previousType = token.Kind;
                 }
 
                 index++;
