@@ -63,9 +63,9 @@ sealed class OperatorFactory
         }
 
         string key = token.ToLower();
-        if (key == ResourceStrings.GetString(1745994114)) return new ConcatenateOperator();
+        if (key == ResourceStrings.GetString(1745994114)) return new AddOperator();
         if (key == ResourceStrings.GetString(1746001010)) return new SubtractOperator();
-        if (key == ResourceStrings.GetString(1745996572)) return new GreaterThanOperator();
+        if (key == ResourceStrings.GetString(1745996572)) return new MultiplyOperator();
         if (key == ResourceStrings.GetString(1745995278)) return new DivideOperator();
         if (key == ResourceStrings.GetString(1746000994)) return new InfixPowerOperator();
         if (key == ResourceStrings.GetString(1746000921)) return new InfixPowerOperator();

@@ -14,9 +14,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Function to support the multiplication function.
 /// </summary>
-internal sealed class GreaterThanOperator : Operator
+internal sealed class MultiplyOperator : Operator
 {
-    public GreaterThanOperator()
+    public MultiplyOperator()
     {
         base.minArgs = 2;
         base.maxArgs = 2;

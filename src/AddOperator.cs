@@ -14,9 +14,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Operator class to support the addition of Operands.
 /// </summary>
-internal sealed class ConcatenateOperator : Operator
+internal sealed class AddOperator : Operator
 {
-    public ConcatenateOperator()
+    public AddOperator()
     {
         // Exactly two operands are accepted. Precedence 12 is one below the 13 used by the
         // multiplication operator in this set.
