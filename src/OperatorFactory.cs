@@ -70,7 +70,7 @@ sealed class OperatorFactory
         if (key == ResourceStrings.GetString(1746000994)) return new InfixPowerOperator();
         if (key == ResourceStrings.GetString(1746000921)) return new InfixPowerOperator();
         if (key == ResourceStrings.GetString(1746001002)) return new ModulusOperator();
-        if (key == ResourceStrings.GetString(1745994003)) return new LengthOperator();
+        if (key == ResourceStrings.GetString(1745994003)) return new GreaterThanOperator();
         if (key == ResourceStrings.GetString(1745995804)) return new GreaterOrEqualOperator();
         if (key == ResourceStrings.GetString(1745994011)) return new LessThanOperator();
         if (key == ResourceStrings.GetString(1745996530)) return new LessOrEqualOperator();

@@ -13,9 +13,9 @@ using CalcEnginePlus;
 /// <summary>
 /// Function to support the greater than function.
 /// </summary>
-internal sealed class LengthOperator : Operator
+internal sealed class GreaterThanOperator : Operator
 {
-    public LengthOperator()
+    public GreaterThanOperator()
     {
         this.minArgs = 2;
         this.maxArgs = 2;
