@@ -86,11 +86,11 @@ internal sealed class AddOperator : Operator
         {
             // Custom functions are not allowed in the compiled path. The exception text embeds the
             // operand's own formula text.
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
         if (operand2 is CustomFunction)
         {
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
 
         Expression expression1 = operand1.BuildExpression(parameterDictionary);
@@ -116,13 +116,13 @@ internal sealed class AddOperator : Operator
         {
             return ResourceStrings.GetString(1745994195);
         }
-        // With only the left operand present, E_Minus follows it instead of the separator and
+        // With only the left operand present, AddLeftOperandOnly follows it instead of the separator and
         // closing parenthesis.
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0] + FunctionEncoding.E_Minus;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0] + FunctionEncoding.AddLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0] + ResourceStrings.GetString(1745994114) + this.operandList[1] + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0] + ResourceStrings.GetString(1745994114) + this.operandList[1] + FunctionEncoding.CloseParenthesis;
     }
 
     /// <summary>
@@ -137,8 +137,8 @@ internal sealed class AddOperator : Operator
         }
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_Minus;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.AddLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745994114) + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745994114) + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 }

@@ -58,8 +58,8 @@ internal sealed class DayOperator : Operator
             return ResourceStrings.GetString(1745995413);
         }
         // A resource string supplies the function's opening text. The operand follows, and
-        // E_CloseParenth ends the call.
-        return ResourceStrings.GetString(1745995447) + this.operandList[0] + FunctionEncoding.E_CloseParenth;
+        // CloseParenthesis ends the call.
+        return ResourceStrings.GetString(1745995447) + this.operandList[0] + FunctionEncoding.CloseParenthesis;
     }
    
     /// <summary>
@@ -71,7 +71,7 @@ internal sealed class DayOperator : Operator
         {
             return ResourceStrings.GetString(1745995413);
         }
-        return ResourceStrings.GetString(1745995447) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return ResourceStrings.GetString(1745995447) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 
     #endregion

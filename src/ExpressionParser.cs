@@ -81,7 +81,7 @@ internal sealed class ExpressionParser
             // Detect unary operator. If found, read the next operand and return the result
             TextTransform.FormatKind unaryOperatorType = TextTransform.FormatKind.None;
             logmessagedata = Resources.CalcEngine_LogParseCoreMessage2;
-            if (currentToken.ToLower() == Helper.MockUnaryPlusToken)
+            if (currentToken.ToLower() == Helper.DirectTagToken)
             {
                 tokens.Dequeue();
 
@@ -93,11 +93,11 @@ internal sealed class ExpressionParser
 
                 unaryOperatorType = TextTransform.FormatKind.RealUnaryPlus;
             }
-            else if (currentToken == Helper.UnaryMinusToken)
+            else if (currentToken == Helper.BracketOpenedToken)
             {
                 if (tokens.Count < 1)
                 {
-                    return new ErrorOperand(Resources.UnaryMinusOperandMissing);
+                    return new ErrorOperand(Resources.BracketOperandMissing);
                 }
 
                 // Read next operand/expression token
@@ -106,13 +106,13 @@ internal sealed class ExpressionParser
                 // Is there an operand in the readed expression? We have an unary operator
                 if (tokens.Count < 1)
                 {
-                    return new ErrorOperand(tagname, Helper.UnaryMinusToken + currentToken + Resources.CloseOperatorFormat);
+                    return new ErrorOperand(tagname, Helper.BracketOpenedToken + currentToken + Resources.BracketNotClosed);
                 }
 
                 // Skip next operator; we have an unary operator
-                if (tokens.Dequeue() != Helper.UnaryMinusOperatorToken)
+                if (tokens.Dequeue() != Helper.BracketClosedToken)
                 {
-                    return new ErrorOperand(tagname, Helper.UnaryMinusToken + currentToken + Resources.CloseOperatorFormat);
+                    return new ErrorOperand(tagname, Helper.BracketOpenedToken + currentToken + Resources.BracketNotClosed);
                 }
 
                 unaryOperatorType = TextTransform.FormatKind.Neg;
@@ -163,7 +163,7 @@ internal sealed class ExpressionParser
 
             if (unaryOperatorType != TextTransform.FormatKind.RealUnaryPlus)
             {
-                logmessagedata = Resources.CalcEngine_LogParseCoreMessage6 + variableKey + Helper.DelimEqual;
+                logmessagedata = Resources.CalcEngine_LogParseCoreMessage6 + variableKey + Helper.QuoteToken;
                 Operand tagValueOperand = this.parser.CreateReference(variableKey, currentToken, unaryOperatorType);
                 if (tagValueOperand != null)
                 {
@@ -178,7 +178,7 @@ internal sealed class ExpressionParser
                 }
                 else if (this.parser.SubExpressionHelper != null)
                 {
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage7 + currentToken + Helper.DelimEqual;
+                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage7 + currentToken + Helper.QuoteToken;
                     subExpression = this.parser.SubExpressionHelper.GetSubExpression(currentToken);
                 }
 
@@ -190,7 +190,7 @@ internal sealed class ExpressionParser
                         return new ErrorOperand(Resources.CalcEngine_UnsupportRecursive + currentToken + Resources.CalcEngine_UnsupportRecursiveVariableId + variableKey + Helper.ParenthesisClosedToken);
                     }
 
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage9 + subExpression + Resources.CalcEngine_LogParseCoreMessage10 + currentToken + Helper.DelimEqual;
+                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage9 + subExpression + Resources.CalcEngine_LogParseCoreMessage10 + currentToken + Helper.QuoteToken;
 
                     // Create an operand from the matching expression string
                     Operand subExpressionOperand = this.parser.ParseTagged(tagsOfParentExpressions, currentToken, variableKey, subExpression);
@@ -205,12 +205,12 @@ internal sealed class ExpressionParser
             }
 
             // A quoted string
-            if (currentToken.StartsWith(Helper.DelimEqual) && currentToken.EndsWith(Helper.DelimEqual))
+            if (currentToken.StartsWith(Helper.QuoteToken) && currentToken.EndsWith(Helper.QuoteToken))
             {
                 return new NumberOperand(currentToken.Trim('\''));
             }
 
-            logmessagedata = Resources.CalcEngine_ExpectingRegistryTag1 + currentToken + Helper.DelimEqual;
+            logmessagedata = Resources.CalcEngine_ExpectingRegistryTag1 + currentToken + Helper.QuoteToken;
 
             // It should be an registry tag, because no string, constant, subexpr or unary operator seems.
             if (this.parser.ContextualSubExpressionService != null && variableKey != null)
@@ -319,7 +319,7 @@ internal sealed class ExpressionParser
                         originalArg = "last";
                         if (currentArg.GetCount() > 0)
                         {
-                            originalArg = Helper.OpenOperatorFormat + currentArg.GetText() + Resources.CalcEngine_LastArgumentSuffix;
+                            originalArg = Helper.ArgumentTextPrefix + currentArg.GetText() + Resources.CalcEngine_LastArgumentSuffix;
                             this.ParseAndAddArgToArgs(tagsOfParentExpressions, tagname, contextId, args, currentArg, customFunction);
                             currentArg.Clear();
                             break;
@@ -332,7 +332,7 @@ internal sealed class ExpressionParser
 
                         // We've got a comma, but no following data
                         originalArg = Resources.CalcEngine_MissingArgAfterCommaData;
-                        Operand missingArg = new ErrorOperand(Resources.CalcEngine_MissinArgtAfterComma);
+                        Operand missingArg = new ErrorOperand(Resources.CalcEngine_MissingArgAfterComma);
                         args.Clear();
                         args.Enqueue(missingArg);
                         return args;
@@ -357,7 +357,7 @@ internal sealed class ExpressionParser
                         return args;
                     }
 
-                    originalArg = Helper.OpenOperatorFormat + currentArg.GetText() + Resources.CalcEngine_ArgumentSuffix;
+                    originalArg = Helper.ArgumentTextPrefix + currentArg.GetText() + Resources.CalcEngine_ArgumentSuffix;
                     this.ParseAndAddArgToArgs(tagsOfParentExpressions, tagname, contextId, args, currentArg, customFunction);
 
                     // Reset the current arg since we're moving on to a new one
@@ -419,7 +419,7 @@ internal sealed class ExpressionParser
         string originalArg = string.Empty;
         try
         {
-            originalArg = Resources.UnhandledOperatorToken1 + argument.GetText() + Helper.DelimEqual;
+            originalArg = Resources.UnhandledOperatorToken1 + argument.GetText() + Helper.QuoteToken;
 
             // The argument may stand for all child tags
             if (argument.GetText().ToLower() == Helper.ChildrenToken)
@@ -492,7 +492,7 @@ internal sealed class ExpressionParser
             }
             else
             {
-                originalArg = Resources.CalcEngine_LogParseArgument + argument.GetText() + Helper.DelimEqual;
+                originalArg = Resources.CalcEngine_LogParseArgument + argument.GetText() + Helper.QuoteToken;
                 Operand o = this.parser.BuildOperandTree(tagsOfParentExpressions, null, null, tagname, contextId, argument.GetQueue(), argument.GetText());
                 originalArg = Resources.CalcEngine_Argument0OK;
                 o.OriginalExpression = argument.GetText();
@@ -540,7 +540,7 @@ internal sealed class ExpressionParser
         string originalArgs = string.Empty;
         try
         {
-            originalArgs = Resources.CalcEngine_ParseUnhandledOperator1 + operatorName + Helper.DelimEqual;
+            originalArgs = Resources.CalcEngine_ParseUnhandledOperator1 + operatorName + Helper.QuoteToken;
 
             // Determine what the operator is so we know how many arguments to expect to follow the operator
             string functionName = operatorName.ToLower();
@@ -701,7 +701,7 @@ internal sealed class ExpressionParser
                 // Unknown function
                 if (this.parser.GetFunctionRegistry().HasLoadError())
                 {
-                    currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartPraseUnknownFunction + operatorName + Helper.DelimEqual);
+                    currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartParseUnknownFunction + operatorName + Helper.QuoteToken);
                     SkipSubExpression(tokens);
                     return currentOperator;
                 }
@@ -710,7 +710,7 @@ internal sealed class ExpressionParser
                 currentOperator = this.parser.GetFunctionRegistry().FindFunction(operatorName);
                 if (currentOperator == null)
                 {
-                    currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartPraseUnknownFunction + operatorName + Helper.DelimEqual);
+                    currentOperator = new UnknownFunctionOperator(Resources.CalcEngine_StartParseUnknownFunction + operatorName + Helper.QuoteToken);
                     SkipSubExpression(tokens);
                     return currentOperator;
                 }

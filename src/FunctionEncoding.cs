@@ -4,21 +4,21 @@
 internal static class FunctionEncoding
 {
     // Opens a binary operator
-    internal const string E_Plus = "(";
+    internal const string OpenParenthesis = "(";
 
     // Closes an operator
-    internal const string E_CloseParenth = ")";
+    internal const string CloseParenthesis = ")";
 
     // Addition with its left operand only
-    internal const string E_Minus = "+)";
+    internal const string AddLeftOperandOnly = "+)";
 
     // Logical AND: no operand, left operand only, between two operands
-    internal const string E_NumAndFunc = "(&&)";
-    internal const string E_Minus1 = "&&)";
-    internal const string E_Minus2 = "&&";
+    internal const string AndNoOperand = "(&&)";
+    internal const string AndLeftOperandOnly = "&&)";
+    internal const string AndSymbol = "&&";
 
     // Greater than: no operand, left operand only, between two operands
-    internal const string E_NumGTFunc = "(>)";
-    internal const string E_NumLTFunc = ">)";
-    internal const string E_NumLTFuncEq = ">";
+    internal const string GreaterThanNoOperand = "(>)";
+    internal const string GreaterThanLeftOperandOnly = ">)";
+    internal const string GreaterThanSymbol = ">";
 }

@@ -83,11 +83,11 @@ internal sealed class GreaterThanOperator : Operator
         if (operand1 is CustomFunction)
         {
             // The exception text includes the rejected operand's formula text.
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
         if (operand2 is CustomFunction)
         {
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
 
         Expression expression1 = operand1.BuildExpression(parameterDictionary);
@@ -108,15 +108,15 @@ internal sealed class GreaterThanOperator : Operator
     {
         if (operandList.Count == 0)
         {
-            return FunctionEncoding.E_NumGTFunc;
+            return FunctionEncoding.GreaterThanNoOperand;
         }
-        // A single operand is followed by E_NumLTFunc. Two operands are joined by E_NumLTFuncEq
-        // and closed with a parenthesis.
+        // A single operand is followed by GreaterThanLeftOperandOnly. Two operands are joined by
+        // GreaterThanSymbol and closed with a parenthesis.
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_NumLTFunc;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToString() + FunctionEncoding.GreaterThanLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_NumLTFuncEq + this.operandList[1].ToString() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToString() + FunctionEncoding.GreaterThanSymbol + this.operandList[1].ToString() + FunctionEncoding.CloseParenthesis;
     }
 
     /// <summary>
@@ -126,12 +126,12 @@ internal sealed class GreaterThanOperator : Operator
     {
         if (operandList.Count == 0)
         {
-            return FunctionEncoding.E_NumGTFunc;
+            return FunctionEncoding.GreaterThanNoOperand;
         }
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_NumLTFunc;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.GreaterThanLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_NumLTFuncEq + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.GreaterThanSymbol + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 }

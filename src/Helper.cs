@@ -7,7 +7,7 @@ internal static class Helper
     internal const string ParenthesisClosedToken = ")";
 
     // Quote at both ends of a string literal
-    internal const string DelimEqual = "'";
+    internal const string QuoteToken = "'";
 
     // The argument that stands for all child tags
     internal const string ChildrenToken = "children";
@@ -19,12 +19,12 @@ internal static class Helper
     internal const string ConstantOneToken = "ONE";
     internal const string ConstantTwoToken = "TWO";
 
-    internal const string OpenOperatorFormat = "Argument '";
+    internal const string ArgumentTextPrefix = "Argument '";
 
     // @(name) reads name straight from the tag value service
-    internal const string MockUnaryPlusToken = "@";
+    internal const string DirectTagToken = "@";
 
     // [name] reads a tag or calculated tag
-    internal const string UnaryMinusToken = "[";
-    internal const string UnaryMinusOperatorToken = "]";
+    internal const string BracketOpenedToken = "[";
+    internal const string BracketClosedToken = "]";
 }

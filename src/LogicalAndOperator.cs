@@ -94,11 +94,11 @@ internal sealed class LogicalAndOperator : Operator
         // Check that the operators are not Custom functions. If they are throw an exception.
         if (operand1 is CustomFunction)
         {
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
         if (operand2 is CustomFunction)
         {
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
 
         Expression expression1 = operand1.BuildExpression(parameterDictionary);
@@ -121,18 +121,18 @@ internal sealed class LogicalAndOperator : Operator
     /// <returns></returns>
     public override string ToString()
     {
-        // E_NumAndFunc is the placeholder text used while no operand is attached.
+        // AndNoOperand is the placeholder text used while no operand is attached.
         if (operandList.Count == 0)
         {
-            return FunctionEncoding.E_NumAndFunc;
+            return FunctionEncoding.AndNoOperand;
         }
-        // A single operand is closed with E_Minus1. Two operands are joined by E_Minus2 and closed
+        // A single operand is closed with AndLeftOperandOnly. Two operands are joined by AndSymbol and closed
         // with a parenthesis.
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_Minus1;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToString() + FunctionEncoding.AndLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToString() + FunctionEncoding.E_Minus2 + this.operandList[1].ToString() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToString() + FunctionEncoding.AndSymbol + this.operandList[1].ToString() + FunctionEncoding.CloseParenthesis;
     }
     /// <summary>
     /// Method to return the Operator as a String Function
@@ -142,12 +142,12 @@ internal sealed class LogicalAndOperator : Operator
     {
         if (operandList.Count == 0)
         {
-            return FunctionEncoding.E_NumAndFunc;
+            return FunctionEncoding.AndNoOperand;
         }
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_Minus1;
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.AndLeftOperandOnly;
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_Minus2 + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.AndSymbol + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 }

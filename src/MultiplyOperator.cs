@@ -82,11 +82,11 @@ internal sealed class MultiplyOperator : Operator
         if (operand1 is CustomFunction)
         {
             // Custom functions cannot appear here. The message embeds the operand's formula text.
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand1 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
         if (operand2 is CustomFunction)
         {
-            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrMinSlash);
+            throw new CalcEngineException(ErrorStrings.C_ErrCustomFncWrongPlace + operand2 + ErrorStrings.C_ErrCustomFncWrongPlaceEnd);
         }
 
         Expression expression1 = operand1.BuildExpression(parameterDictionary);
@@ -113,9 +113,9 @@ internal sealed class MultiplyOperator : Operator
         // resource string joins them and a parenthesis closes the text.
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0] + ResourceStrings.GetString(1745996663);
+            return FunctionEncoding.OpenParenthesis + this.operandList[0] + ResourceStrings.GetString(1745996663);
         }
-        return FunctionEncoding.E_Plus + this.operandList[0] + ResourceStrings.GetString(1745996572) + this.operandList[1] + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0] + ResourceStrings.GetString(1745996572) + this.operandList[1] + FunctionEncoding.CloseParenthesis;
     }
 
     /// <summary>
@@ -129,8 +129,8 @@ internal sealed class MultiplyOperator : Operator
         }
         if (1 == this.operandList.Count)
         {
-            return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745996663);
+            return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745996663);
         }
-        return FunctionEncoding.E_Plus + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745996572) + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return FunctionEncoding.OpenParenthesis + this.operandList[0].ToStringWithEscapedTags() + ResourceStrings.GetString(1745996572) + this.operandList[1].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 }

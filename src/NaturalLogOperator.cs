@@ -61,8 +61,8 @@ internal sealed class NaturalLogOperator : Operator
             return ResourceStrings.GetString(1745996521);
         }
         // The opening text comes from a resource string, followed by the operand and
-        // E_CloseParenth.
-        return ResourceStrings.GetString(1745996436) + this.operandList[0] + FunctionEncoding.E_CloseParenth;
+        // CloseParenthesis.
+        return ResourceStrings.GetString(1745996436) + this.operandList[0] + FunctionEncoding.CloseParenthesis;
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ internal sealed class NaturalLogOperator : Operator
         {
             return ResourceStrings.GetString(1745996521);
         }
-        return ResourceStrings.GetString(1745996436) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return ResourceStrings.GetString(1745996436) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 
     #endregion

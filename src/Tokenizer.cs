@@ -70,7 +70,7 @@ internal sealed class Tokenizer
                 return new TokenDescriptor(ReadString());
         }
 
-        foreach (string token in new[] { Helper.MockUnaryPlusToken, Helper.UnaryMinusToken, Helper.UnaryMinusOperatorToken })
+        foreach (string token in new[] { Helper.DirectTagToken, Helper.BracketOpenedToken, Helper.BracketClosedToken })
         {
             if (string.Compare(text, position, token, 0, token.Length, StringComparison.OrdinalIgnoreCase) == 0)
             {

@@ -59,7 +59,7 @@ internal sealed class TruncateOperator : Operator
         {
             return ResourceStrings.GetString(1746006474);
         }
-        return ResourceStrings.GetString(1746006506) + this.operandList[0] + FunctionEncoding.E_CloseParenth;
+        return ResourceStrings.GetString(1746006506) + this.operandList[0] + FunctionEncoding.CloseParenthesis;
     }
    
     /// <summary>
@@ -71,7 +71,7 @@ internal sealed class TruncateOperator : Operator
         {
             return ResourceStrings.GetString(1746006474);
         }
-        return ResourceStrings.GetString(1746006506) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.E_CloseParenth;
+        return ResourceStrings.GetString(1746006506) + this.operandList[0].ToStringWithEscapedTags() + FunctionEncoding.CloseParenthesis;
     }
 
     #endregion

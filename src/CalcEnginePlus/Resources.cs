@@ -60,14 +60,14 @@ namespace CalcEnginePlus
         internal const string CheckExpressionAfterParsing = "Check the expression for a missing operand.";
         internal const string CalcEngine_NullTokenOperand = "A token of the expression is null";
         internal const string ParenthesisExpressionFail = "Closing parenthesis missing in the sub-expression";
-        internal const string UnaryMinusOperandMissing = "Operand missing after '['";
-        internal const string CloseOperatorFormat = ": closing ']' expected";
+        internal const string BracketOperandMissing = "Operand missing after '['";
+        internal const string BracketNotClosed = ": closing ']' expected";
         internal const string CalcEngine_UnsupportRecursive = "Recursive tag reference is not supported: '";
         internal const string CalcEngine_UnsupportRecursiveVariableId = "' (id ";
         internal const string TokensArgIsNull = "tokens";
         internal const string MissingSubexpOpenParen = "Opening parenthesis of the arguments missing";
         internal const string ClosingParenthesisMissing = "Closing parenthesis missing";
-        internal const string CalcEngine_MissinArgtAfterComma = "Argument missing after a comma";
+        internal const string CalcEngine_MissingArgAfterComma = "Argument missing after a comma";
         internal const string CalcEngine_EmptyArgument = "Empty argument";
         internal const string CalcEngine_ArgsClosingParenthesisMissing = "Closing parenthesis of the arguments missing";
         internal const string ArgsArgIsNull = "args";
@@ -78,7 +78,7 @@ namespace CalcEnginePlus
         internal const string CalcEngine_ChildrenAffected = "The expression that aggregates the children cannot be calculated.";
         internal const string CalcEngine_ProvideContextId = "Parse the expression with the unique id of its tag.";
         internal const string CalcEngine_ProvideTagname = "Parse the expression with the name of its tag.";
-        internal const string CalcEngine_StartPraseUnknownFunction = "Unknown function: '";
+        internal const string CalcEngine_StartParseUnknownFunction = "Unknown function: '";
         internal const string CalcEngine_NotFoundLeftPara = "Opening parenthesis of the function missing";
 
         #endregion
