@@ -9,8 +9,3 @@ internal interface IResultFormatter
     String FormatString { get; set; }
     
 }
-
-internal interface IDateTimeProvider
-{
-    DateTime GetDateTime();
-}

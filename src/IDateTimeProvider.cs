@@ -1,0 +1,6 @@
+using System;
+
+internal interface IDateTimeProvider
+{
+    DateTime GetDateTime();
+}
