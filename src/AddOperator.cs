@@ -33,7 +33,6 @@ internal sealed class AddOperator : Operator
     {
         get
         {
-            double plus;
             if (!ClearErrorAndCheckArgCounts())
             {
                 return double.NaN;
@@ -60,8 +59,7 @@ internal sealed class AddOperator : Operator
                 return double.NaN;
             }
             // Example: 2 and 3.5 give 5.5.
-            plus = (d + d2);
-            return plus;
+            return d + d2;
         }
     }
 

@@ -21,7 +21,7 @@ internal sealed class ExpressionParser
         this.parser = calc;
     }
 
-    internal Operand ParseOperand(Queue<string> tokens, string token, object contextId, string tagname, object oldContextId, HashSet<object> tagsOfParentExpressions)
+    internal Operand ParseOperand(Queue<string> tokens, string definedTagname, object contextId, string tagname, object ownerUniqueTagId, HashSet<object> tagsOfParentExpressions)
     {
         if (tokens == null)
         {
@@ -65,7 +65,7 @@ internal sealed class ExpressionParser
                 }
 
                 logmessagedata = Resources.CalcEngine_LogSubExpressionMessage2;
-                return this.parser.BuildOperandTree(tagsOfParentExpressions, null, null, tagname, oldContextId, subExpression1, null);
+                return this.parser.BuildOperandTree(tagsOfParentExpressions, null, null, tagname, ownerUniqueTagId, subExpression1, null);
             }
 
             logmessagedata = Resources.CalcEngine_LogParseCoreMessage;
@@ -121,7 +121,7 @@ internal sealed class ExpressionParser
             {
                 // Unhandeled operator? May be a special operator not all operators can handle!
                 logmessagedata = Resources.UnhandledOperatorToken1 + currentToken + Resources.UnhandledOperatorToken2;
-                Operand operandOperator = this.ParseFunctionCall(currentToken, tokens, tagname, oldContextId, tagsOfParentExpressions);
+                Operand operandOperator = this.ParseFunctionCall(currentToken, tokens, tagname, ownerUniqueTagId, tagsOfParentExpressions);
                 if (operandOperator != null)
                 {
                     return operandOperator;
@@ -224,11 +224,8 @@ internal sealed class ExpressionParser
         }
         catch (Exception ex)
         {
-            {
-                var withBlock = ex;
-                withBlock.Data[Resources.CalcEngine_ParseOperandData] = logmessagedata;
-                throw;
-            }
+            ex.Data[Resources.CalcEngine_ParseOperandData] = logmessagedata;
+            throw;
         }
     }
 
@@ -385,11 +382,8 @@ internal sealed class ExpressionParser
         }
         catch (Exception ex)
         {
-            {
-                var withBlock = ex;
-                withBlock.Data[Resources.CalcEngine_OriginalData] = originalArg;
-                throw;
-            }
+            ex.Data[Resources.CalcEngine_OriginalData] = originalArg;
+            throw;
         }
 
         return args;
@@ -501,11 +495,8 @@ internal sealed class ExpressionParser
         }
         catch (Exception ex)
         {
-            {
-                var withBlock = ex;
-                withBlock.Data[Resources.CalcEngine_ParseArgumentData] = originalArg;
-                throw;
-            }
+            ex.Data[Resources.CalcEngine_ParseArgumentData] = originalArg;
+            throw;
         }
     }
 
@@ -738,11 +729,8 @@ internal sealed class ExpressionParser
         }
         catch (Exception ex)
         {
-            {
-                var withBlock = ex;
-                withBlock.Data[Resources.CalcEngine_ParseFunctionData] = originalArgs;
-                throw;
-            }
+            ex.Data[Resources.CalcEngine_ParseFunctionData] = originalArgs;
+            throw;
         }
 
         return currentOperator;

@@ -192,7 +192,7 @@ namespace CalcEnginePlus
             return null;
         }
 
-        internal Operand BuildOperandTree(HashSet<object> ancestorTaglist, string tagname, object uniqueTagId, string expression, object parameterUniqueTagId, Queue<string> postFixRpn, string origExpression)
+        internal Operand BuildOperandTree(HashSet<object> ancestorTaglist, string tagname, object uniqueTagId, string ownerTagname, object ownerUniqueTagId, Queue<string> postFixRpn, string origExpression)
         {
             if (postFixRpn == null) return new ErrorOperand("Post Fix Expression is null");
             if (postFixRpn.Count == 0) return new ErrorOperand("Post Fix Expression is empty");
@@ -208,16 +208,16 @@ namespace CalcEnginePlus
 
             long firstAvailablePrecedence = 15;
             bool buildOperand = true;
-            var zzz = String.Empty;
+            var parseStep = String.Empty;
             try
             {
-                zzz = "Try";
+                parseStep = "Try";
                 while (postFixRpn.Count > 0)
                 {
-                    zzz = "While";
+                    parseStep = "While";
                     var item = postFixRpn.Peek();
 
-                    zzz = "IsOperator";
+                    parseStep = "IsOperator";
                     if (!OperatorFactory.IsKnownFunction(item))
                     {
                         if (!buildOperand)
@@ -225,9 +225,9 @@ namespace CalcEnginePlus
                             return new ErrorOperand(tagname, "Parser: Expecting an operator, but encountered today: " + item + " instead");
                         }
 
-                        zzz = "new Operand";
-                        Operand operand = _converter.ParseOperand(postFixRpn, tagname, uniqueTagId, expression, parameterUniqueTagId, ancestorTaglist);
-                        zzz = "Operand " + item + " resolved to: \"" + operand + "\"";
+                        parseStep = "new Operand";
+                        Operand operand = _converter.ParseOperand(postFixRpn, tagname, uniqueTagId, ownerTagname, ownerUniqueTagId, ancestorTaglist);
+                        parseStep = "Operand " + item + " resolved to: \"" + operand + "\"";
 
                         if (operand.HasError)
                         {
@@ -241,7 +241,7 @@ namespace CalcEnginePlus
                         }
                         else
                         {
-                            zzz = "Append Operand";
+                            parseStep = "Append Operand";
 
                             prevOperator.Append(operand);
                         }
@@ -253,58 +253,58 @@ namespace CalcEnginePlus
                             return new ErrorOperand(tagname, "Parser: Expecting an operator, but encountered today: " + item + " instead");
                         }
 
-                        zzz = "Operator";
+                        parseStep = "Operator";
                         Operator op = _operatorFactory.CreateOperator(postFixRpn);
-                        zzz = "Operator created";
+                        parseStep = "Operator created";
                         buildOperand = true;
-                        zzz = "Operator={" + op + "}";
+                        parseStep = "Operator={" + op + "}";
                         if (prevOperator == null)
                         {
-                            zzz = "prevOperator IS NULL";
+                            parseStep = "prevOperator IS NULL";
                             op.Append(firstOperator);
                         }
                         else if (prevOperator.Precedence >= op.Precedence)
                         {
-                            zzz = "prevOperator.Precedence >= op.Precedence {" + op.Precedence + "}";
-                            if (operandStack[(int)op.Precedence] != null)
+                            parseStep = "prevOperator.Precedence >= op.Precedence {" + op.Precedence + "}";
+                            if (operandStack[op.Precedence] != null)
                             {
-                                zzz = "operandStack[op.Precedence] IS NOT NULL";
-                                var previousOperand = operandStack[(int)op.Precedence];
-                                zzz = "previousOperand";
+                                parseStep = "operandStack[op.Precedence] IS NOT NULL";
+                                var previousOperand = operandStack[op.Precedence];
+                                parseStep = "previousOperand";
                                 if (previousOperand.HasOwnerOperator())
                                 {
-                                    zzz = "previousOperand.IsLeftAssociative()";
+                                    parseStep = "previousOperand.IsLeftAssociative()";
                                     var previousOperandParent = previousOperand.GetOwnerOperator();
-                                    zzz = "previousOperandParent";
+                                    parseStep = "previousOperandParent";
                                     previousOperandParent.RemoveLast();
-                                    zzz = "previousOperandParent.Append(op)";
+                                    parseStep = "previousOperandParent.Append(op)";
                                     previousOperandParent.Append(op);
                                 }
 
-                                zzz = "op.Append( previousOperand)";
+                                parseStep = "op.Append( previousOperand)";
                                 op.Append(previousOperand);
                             }
                             else
                             {
-                                zzz = "op.Append(prevOperator)";
+                                parseStep = "op.Append(prevOperator)";
                                 op.Append(prevOperator);
                             }
                         }
                         else
                         {
-                            zzz = "prevOperator.Precedence < op.Precedence";
+                            parseStep = "prevOperator.Precedence < op.Precedence";
                             var removedOperand = prevOperator.RemoveLast();
-                            zzz = "prevOperator.Add(op)";
+                            parseStep = "prevOperator.Add(op)";
                             prevOperator.Append(op);
-                            zzz = "op.Append(removedOperand);";
+                            parseStep = "op.Append(removedOperand);";
                             op.Append(removedOperand);
                         }
 
-                        zzz = "operandStack[op.Precedence] = op";
+                        parseStep = "operandStack[op.Precedence] = op";
                         //Keep track of all the precedence level stacks of operators
-                        operandStack[(int)op.Precedence] = op;
+                        operandStack[op.Precedence] = op;
                         prevOperator = op;
-                        zzz = "if (op.Precedence <= smallOperand.Precedence))";
+                        parseStep = "if (op.Precedence <= smallOperand.Precedence))";
                         if (op.Precedence <= firstAvailablePrecedence)
                         {
                             firstOperator = op;
@@ -320,7 +320,7 @@ namespace CalcEnginePlus
             }
             catch (Exception ex)
             {
-                ex.Data["parser.zzz:"] = zzz;
+                ex.Data["parser.zzz:"] = parseStep;
                 ex.Data["parser.tagname:"] = tagname;
                 ex.Data["parser.uniqueTagId:"] = uniqueTagId;
                 throw;
@@ -427,11 +427,11 @@ namespace CalcEnginePlus
             }
             catch (Exception e)
             {
-                CalcEngineException whatHappened = new CalcEngineException("Tokenizer threw an exception: " + e.Message, e);
-                whatHappened.WhatHappened = "The tokenizer class failed to recognize the expression provided: " + expression + ". First " + tokenizedToken.Count + " token were interpreted, stopped at: " + tReader._codePeek + "{" + ((char)tReader._codePeek).ToString() + "}";
-                whatHappened.WhatIsAffected = "Failed to correctly tokenize our expression at token \"" + token + "\"";
-                whatHappened.WhatToDo = "Please contact support@calcengine.example with this error message";
-                throw whatHappened;
+                CalcEngineException tokenizerException = new CalcEngineException("Tokenizer threw an exception: " + e.Message, e);
+                tokenizerException.WhatHappened = "The tokenizer class failed to recognize the expression provided: " + expression + ". First " + tokenizedToken.Count + " token were interpreted, stopped at: " + tReader._codePeek + "{" + ((char)tReader._codePeek).ToString() + "}";
+                tokenizerException.WhatIsAffected = "Failed to correctly tokenize our expression at token \"" + token + "\"";
+                tokenizerException.WhatToDo = "Please contact support@calcengine.example with this error message";
+                throw tokenizerException;
             }
 
             return StringifyTokens(tokenizedToken);
@@ -600,8 +600,7 @@ namespace CalcEnginePlus
                 var lhs = RebaseExpression(exp.Left, targetType, paramDictionary);
                 var rhs = RebaseExpression(exp.Right, targetType, paramDictionary);
 
-                var newExpression = BinaryExpressionWrapper(exp, lhs, rhs);
-                return newExpression;
+                return BinaryExpressionWrapper(exp, lhs, rhs);
             }
             if (expression.NodeType == ExpressionType.Constant)
             {
@@ -617,7 +616,7 @@ namespace CalcEnginePlus
             }
             
 
-            var isMethod = targetType.GetInterface("IDynamicMetaObjectProvider") != null ? true : false;
+            var isMethod = targetType.GetInterface("IDynamicMetaObjectProvider") != null;
             var parameter = paramDictionary["__me"];
             if (isMethod)
             {
