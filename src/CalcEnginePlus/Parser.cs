@@ -21,7 +21,7 @@ namespace CalcEnginePlus
         private readonly ISubExpressionService _subExpressionHelper;
         private readonly IHierarchySubExpressionService _hierarchyHelper;
         private readonly IContextualSubExpressionService _contextualSubExpressionHelper;
-        private readonly ExpressionParser _converter;
+        private readonly ExpressionParser _expressionParser;
 
         public readonly IFormatProvider FormatProvider;
         private bool _allowSpacesInNames;
@@ -53,7 +53,7 @@ namespace CalcEnginePlus
             _calcEngineHelper = tagValueHelper;
             _subExpressionHelper = subExpressionHelper;
             FormatProvider = formatProvider;
-            _converter = new ExpressionParser(this);
+            _expressionParser = new ExpressionParser(this);
             _expressionCache.Clear();
         }
 
@@ -63,7 +63,7 @@ namespace CalcEnginePlus
             _calcEngineHelper = tagValueHelper;
             _contextualSubExpressionHelper = contextAwareSubExpressionHelper;
             FormatProvider = formatProvider;
-            _converter = new ExpressionParser(this);
+            _expressionParser = new ExpressionParser(this);
             _expressionCache.Clear();
         }
         #endregion Constructor
@@ -100,9 +100,9 @@ namespace CalcEnginePlus
             get { return _contextualSubExpressionHelper; }
         }
 
-        internal ExpressionParser GetOperandFactory()
+        internal ExpressionParser GetExpressionParser()
         {
-            return _converter;
+            return _expressionParser;
         }
 
         public string CustomFunctionLibrary { get => GetFunctionRegistry().GetFileName(); set => GetFunctionRegistry().SetFileName(value); }
@@ -226,7 +226,7 @@ namespace CalcEnginePlus
                         }
 
                         parseStep = "new Operand";
-                        Operand operand = _converter.ParseOperand(postFixRpn, tagname, uniqueTagId, ownerTagname, ownerUniqueTagId, ancestorTaglist);
+                        Operand operand = _expressionParser.ParseOperand(postFixRpn, tagname, uniqueTagId, ownerTagname, ownerUniqueTagId, ancestorTaglist);
                         parseStep = "Operand " + item + " resolved to: \"" + operand + "\"";
 
                         if (operand.HasError)

@@ -21,7 +21,7 @@ namespace CalcEnginePlus
 
                 Queue<String> expProgram = parser.TokenizeExpression(funcExpression);
 
-                foreach (var operand in parser.GetOperandFactory().ParseArguments(expProgram, null, null, null, null))
+                foreach (var operand in parser.GetExpressionParser().ParseArguments(expProgram, null, null, null, null))
                 {
 
                     if (operand.GetType() == typeof(ErrorOperand))

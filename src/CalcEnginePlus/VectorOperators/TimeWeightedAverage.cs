@@ -61,7 +61,7 @@ namespace CalcEnginePlus.VectorOperators
                                     if (SourceVector[i].Timestamp == currTime)
                                         currVal = SourceVector[i].Value.GetValueOrDefault();
                                     else
-                                        currVal = LI(SourceVector[i + 1].Timestamp, SourceVector[i].Timestamp, SourceVector[i + 1].Value.GetValueOrDefault(), SourceVector[i].Value.GetValueOrDefault(), to);
+                                        currVal = InterpolateLinearly(SourceVector[i + 1].Timestamp, SourceVector[i].Timestamp, SourceVector[i + 1].Value.GetValueOrDefault(), SourceVector[i].Value.GetValueOrDefault(), to);
                                 }
                             }
                             else
@@ -87,7 +87,7 @@ namespace CalcEnginePlus.VectorOperators
                         {
                             nextTime = from;
                             nextVal = firstUnusedIdx != 0
-                                ? LI(SourceVector[firstUnusedIdx].Timestamp, SourceVector[firstUnusedIdx - 1].Timestamp, SourceVector[firstUnusedIdx].Value.GetValueOrDefault(), SourceVector[firstUnusedIdx - 1].Value.GetValueOrDefault(), from)
+                                ? InterpolateLinearly(SourceVector[firstUnusedIdx].Timestamp, SourceVector[firstUnusedIdx - 1].Timestamp, SourceVector[firstUnusedIdx].Value.GetValueOrDefault(), SourceVector[firstUnusedIdx - 1].Value.GetValueOrDefault(), from)
                                 : SourceVector[firstUnusedIdx].Value.GetValueOrDefault();
                         }
                         else
@@ -128,8 +128,7 @@ namespace CalcEnginePlus.VectorOperators
 
                     if (timeSpan.Ticks > 0 && (!this._honorDataGaps || sourceDataValueCount > 0))
                     {
-                        Double tmp2 = sumOfWeights / timeSpan.Ticks;
-                        result.Add(new TimestampedValue(to, tmp2));
+                        result.Add(new TimestampedValue(to, sumOfWeights / timeSpan.Ticks));
                     }
                     else
                     {
@@ -198,7 +197,7 @@ namespace CalcEnginePlus.VectorOperators
             return -1;
         }
 
-        private double? LI(DateTime x0, DateTime x1, double? y0, double? y1, DateTime x)
+        private double? InterpolateLinearly(DateTime x0, DateTime x1, double? y0, double? y1, DateTime x)
         {
             if (y0 != null && y1 != null)
             {
