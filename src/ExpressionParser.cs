@@ -57,18 +57,18 @@ internal sealed class ExpressionParser
             // For instance, 5 * (2 + 3) or (4 < 5) are a subexpression.
             if (Helper.ParenthesisOpenedToken == currentToken)
             {
-                logmessagedata = Resources.CalcEngine_LogSubExpressionMessage1;
+                logmessagedata = Resources.CalcEngine_LogCollectSubExpression;
                 Queue<string> subExpression1 = this.CollectSubExpression(tokens);
                 if (subExpression1 == null)
                 {
                     return new ErrorOperand(Resources.ParenthesisExpressionFail);
                 }
 
-                logmessagedata = Resources.CalcEngine_LogSubExpressionMessage2;
+                logmessagedata = Resources.CalcEngine_LogBuildSubExpression;
                 return this.parser.BuildOperandTree(tagsOfParentExpressions, null, null, tagname, ownerUniqueTagId, subExpression1, null);
             }
 
-            logmessagedata = Resources.CalcEngine_LogParseCoreMessage;
+            logmessagedata = Resources.CalcEngine_LogParseNumber;
 
             // A number. Parse a double from the string, or fail gracefully if it can't be done 
             // because the string does not look like a double.
@@ -80,7 +80,7 @@ internal sealed class ExpressionParser
 
             // Detect unary operator. If found, read the next operand and return the result
             TextTransform.FormatKind unaryOperatorType = TextTransform.FormatKind.None;
-            logmessagedata = Resources.CalcEngine_LogParseCoreMessage2;
+            logmessagedata = Resources.CalcEngine_LogParseUnaryOperator;
             if (currentToken.ToLower() == Helper.DirectTagToken)
             {
                 tokens.Dequeue();
@@ -120,7 +120,7 @@ internal sealed class ExpressionParser
             else if (tokens.Count > 0 && tokens.Peek() == Helper.ParenthesisOpenedToken)
             {
                 // Unhandeled operator? May be a special operator not all operators can handle!
-                logmessagedata = Resources.UnhandledOperatorToken1 + currentToken + Resources.UnhandledOperatorToken2;
+                logmessagedata = Resources.CalcEngine_LogParseFunction + currentToken + Resources.CalcEngine_LogParseFunctionEnd;
                 Operand operandOperator = this.ParseFunctionCall(currentToken, tokens, tagname, ownerUniqueTagId, tagsOfParentExpressions);
                 if (operandOperator != null)
                 {
@@ -131,7 +131,7 @@ internal sealed class ExpressionParser
             // An operator which represents a constant
             if (unaryOperatorType == TextTransform.FormatKind.None)
             {
-                logmessagedata = Resources.CalcEngine_LogParseCoreMessage3;
+                logmessagedata = Resources.CalcEngine_LogParseConstant;
                 switch (currentToken.ToUpper())
                 {
                     case Helper.ConstantEToken:
@@ -157,13 +157,13 @@ internal sealed class ExpressionParser
             if (this.parser.ContextualSubExpressionService != null)
             {
                 // Try to get a unique ID if there's a ContextualSubExpresionService
-                logmessagedata = Resources.CalcEngine_LogParseCoreMessage4 + currentToken + Resources.CalcEngine_LogParseCoreMessage5;
+                logmessagedata = Resources.CalcEngine_LogGetUniqueId + currentToken + Resources.CalcEngine_LogGetUniqueIdEnd;
                 variableKey = this.parser.ContextualSubExpressionService.GetUniqueIdFromTagname(contextId, currentToken);
             }
 
             if (unaryOperatorType != TextTransform.FormatKind.RealUnaryPlus)
             {
-                logmessagedata = Resources.CalcEngine_LogParseCoreMessage6 + variableKey + Helper.QuoteToken;
+                logmessagedata = Resources.CalcEngine_LogCreateReference + variableKey + Helper.QuoteToken;
                 Operand tagValueOperand = this.parser.CreateReference(variableKey, currentToken, unaryOperatorType);
                 if (tagValueOperand != null)
                 {
@@ -178,19 +178,19 @@ internal sealed class ExpressionParser
                 }
                 else if (this.parser.SubExpressionHelper != null)
                 {
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage7 + currentToken + Helper.QuoteToken;
+                    logmessagedata = Resources.CalcEngine_LogGetSubExpression + currentToken + Helper.QuoteToken;
                     subExpression = this.parser.SubExpressionHelper.GetSubExpression(currentToken);
                 }
 
                 if (subExpression != null)
                 {
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage8;
+                    logmessagedata = Resources.CalcEngine_LogCheckRecursion;
                     if ((tagsOfParentExpressions != null) && (tagsOfParentExpressions.Contains(variableKey)))
                     {
                         return new ErrorOperand(Resources.CalcEngine_UnsupportRecursive + currentToken + Resources.CalcEngine_UnsupportRecursiveVariableId + variableKey + Helper.ParenthesisClosedToken);
                     }
 
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage9 + subExpression + Resources.CalcEngine_LogParseCoreMessage10 + currentToken + Helper.QuoteToken;
+                    logmessagedata = Resources.CalcEngine_LogParseSubExpression + subExpression + Resources.CalcEngine_LogParseSubExpressionOf + currentToken + Helper.QuoteToken;
 
                     // Create an operand from the matching expression string
                     Operand subExpressionOperand = this.parser.ParseTagged(tagsOfParentExpressions, currentToken, variableKey, subExpression);
@@ -199,7 +199,7 @@ internal sealed class ExpressionParser
                         return subExpressionOperand;
                     }
 
-                    logmessagedata = Resources.CalcEngine_LogParseCoreMessage11 + currentToken + Resources.CalcEngine_LogParseCoreMessage12;
+                    logmessagedata = Resources.CalcEngine_LogReferenceCalculatedTag + currentToken + Resources.CalcEngine_LogReferenceCalculatedTagEnd;
                     return this.parser.CreateReference(variableKey, currentToken, unaryOperatorType);
                 }
             }
@@ -210,7 +210,7 @@ internal sealed class ExpressionParser
                 return new NumberOperand(currentToken.Trim('\''));
             }
 
-            logmessagedata = Resources.CalcEngine_ExpectingRegistryTag1 + currentToken + Helper.QuoteToken;
+            logmessagedata = Resources.CalcEngine_LogReadTag + currentToken + Helper.QuoteToken;
 
             // It should be an registry tag, because no string, constant, subexpr or unary operator seems.
             if (this.parser.ContextualSubExpressionService != null && variableKey != null)
@@ -413,7 +413,7 @@ internal sealed class ExpressionParser
         string originalArg = string.Empty;
         try
         {
-            originalArg = Resources.UnhandledOperatorToken1 + argument.GetText() + Helper.QuoteToken;
+            originalArg = Resources.CalcEngine_LogParseFunction + argument.GetText() + Helper.QuoteToken;
 
             // The argument may stand for all child tags
             if (argument.GetText().ToLower() == Helper.ChildrenToken)
@@ -488,7 +488,7 @@ internal sealed class ExpressionParser
             {
                 originalArg = Resources.CalcEngine_LogParseArgument + argument.GetText() + Helper.QuoteToken;
                 Operand o = this.parser.BuildOperandTree(tagsOfParentExpressions, null, null, tagname, contextId, argument.GetQueue(), argument.GetText());
-                originalArg = Resources.CalcEngine_Argument0OK;
+                originalArg = Resources.CalcEngine_LogArgumentParsed;
                 o.OriginalExpression = argument.GetText();
                 args.Enqueue(o);
             }
@@ -531,7 +531,7 @@ internal sealed class ExpressionParser
         string originalArgs = string.Empty;
         try
         {
-            originalArgs = Resources.CalcEngine_ParseUnhandledOperator1 + operatorName + Helper.QuoteToken;
+            originalArgs = Resources.CalcEngine_LogFindFunction + operatorName + Helper.QuoteToken;
 
             // Determine what the operator is so we know how many arguments to expect to follow the operator
             string functionName = operatorName.ToLower();
@@ -707,10 +707,10 @@ internal sealed class ExpressionParser
                 }
             }
 
-            originalArgs = Resources.CalcEngine_ParseUnknownOperator1 + tokens.Count + Resources.CalcEngine_ParseUnknownOperator3;
+            originalArgs = Resources.CalcEngine_LogParseArguments + tokens.Count + Resources.CalcEngine_LogParseArgumentsEnd;
             Queue<Operand> args = this.ParseArguments(tokens, tagsOfParentExpressions, tagname, contextId, currentOperator as CustomFunction);
 
-            originalArgs = Resources.CalcEngine_GotNoArgsFromReadFunctionArgs + args;
+            originalArgs = Resources.CalcEngine_LogArgumentsRead + args;
             if (args.Count > 0 && args.Peek().HasError)
             {
                 originalArgs = Resources.CalcEngine_ArgumentOfFunctionFailed;
@@ -720,7 +720,7 @@ internal sealed class ExpressionParser
             }
 
             // Loop through the args, adding them to the function
-            originalArgs = Resources.CalcEngine_MultipleOperandsFromOp + operatorName + Resources.CalcEngine_ToEnqueueInOp;
+            originalArgs = Resources.CalcEngine_LogAppendArguments + operatorName + Resources.CalcEngine_LogAppendArgumentsEnd;
             while (args.Count > 0)
             {
                 Operand arg = args.Dequeue();

@@ -85,23 +85,23 @@ namespace CalcEnginePlus
 
         #region log texts
 
-        internal const string CalcEngine_LogSubExpressionMessage1 = "Collect sub-expression";
-        internal const string CalcEngine_LogSubExpressionMessage2 = "Build sub-expression";
-        internal const string CalcEngine_LogParseCoreMessage = "Parse number";
-        internal const string CalcEngine_LogParseCoreMessage2 = "Parse unary operator";
-        internal const string CalcEngine_LogParseCoreMessage3 = "Parse constant";
-        internal const string CalcEngine_LogParseCoreMessage4 = "Get unique id of '";
-        internal const string CalcEngine_LogParseCoreMessage5 = "'";
-        internal const string CalcEngine_LogParseCoreMessage6 = "Create reference to '";
-        internal const string CalcEngine_LogParseCoreMessage7 = "Get sub-expression of '";
-        internal const string CalcEngine_LogParseCoreMessage8 = "Check recursion";
-        internal const string CalcEngine_LogParseCoreMessage9 = "Parse sub-expression '";
-        internal const string CalcEngine_LogParseCoreMessage10 = "' of '";
-        internal const string CalcEngine_LogParseCoreMessage11 = "Reference calculated tag '";
-        internal const string CalcEngine_LogParseCoreMessage12 = "'";
-        internal const string UnhandledOperatorToken1 = "Parse function '";
-        internal const string UnhandledOperatorToken2 = "'";
-        internal const string CalcEngine_ExpectingRegistryTag1 = "Read tag '";
+        internal const string CalcEngine_LogCollectSubExpression = "Collect sub-expression";
+        internal const string CalcEngine_LogBuildSubExpression = "Build sub-expression";
+        internal const string CalcEngine_LogParseNumber = "Parse number";
+        internal const string CalcEngine_LogParseUnaryOperator = "Parse unary operator";
+        internal const string CalcEngine_LogParseConstant = "Parse constant";
+        internal const string CalcEngine_LogGetUniqueId = "Get unique id of '";
+        internal const string CalcEngine_LogGetUniqueIdEnd = "'";
+        internal const string CalcEngine_LogCreateReference = "Create reference to '";
+        internal const string CalcEngine_LogGetSubExpression = "Get sub-expression of '";
+        internal const string CalcEngine_LogCheckRecursion = "Check recursion";
+        internal const string CalcEngine_LogParseSubExpression = "Parse sub-expression '";
+        internal const string CalcEngine_LogParseSubExpressionOf = "' of '";
+        internal const string CalcEngine_LogReferenceCalculatedTag = "Reference calculated tag '";
+        internal const string CalcEngine_LogReferenceCalculatedTagEnd = "'";
+        internal const string CalcEngine_LogParseFunction = "Parse function '";
+        internal const string CalcEngine_LogParseFunctionEnd = "'";
+        internal const string CalcEngine_LogReadTag = "Read tag '";
         internal const string CalcEngine_LastArgumentSuffix = "' (last argument)";
         internal const string CalcEngine_ArgumentSuffix = "' (argument)";
         internal const string CalcEngine_MissingArgAfterCommaData = "Argument missing after a comma";
@@ -114,14 +114,14 @@ namespace CalcEnginePlus
         internal const string CalcEngine_LogChildTagname = "Child tag name ";
         internal const string CalcEngine_LogParseChildTagname = "Parse child tag ";
         internal const string CalcEngine_LogParseArgument = "Parse argument '";
-        internal const string CalcEngine_Argument0OK = "Argument parsed";
-        internal const string CalcEngine_ParseUnhandledOperator1 = "Find function '";
-        internal const string CalcEngine_ParseUnknownOperator1 = "Parse arguments from ";
-        internal const string CalcEngine_ParseUnknownOperator3 = " tokens";
-        internal const string CalcEngine_GotNoArgsFromReadFunctionArgs = "Arguments read: ";
+        internal const string CalcEngine_LogArgumentParsed = "Argument parsed";
+        internal const string CalcEngine_LogFindFunction = "Find function '";
+        internal const string CalcEngine_LogParseArguments = "Parse arguments from ";
+        internal const string CalcEngine_LogParseArgumentsEnd = " tokens";
+        internal const string CalcEngine_LogArgumentsRead = "Arguments read: ";
         internal const string CalcEngine_ArgumentOfFunctionFailed = "An argument of the function failed";
-        internal const string CalcEngine_MultipleOperandsFromOp = "Append the arguments of '";
-        internal const string CalcEngine_ToEnqueueInOp = "'";
+        internal const string CalcEngine_LogAppendArguments = "Append the arguments of '";
+        internal const string CalcEngine_LogAppendArgumentsEnd = "'";
 
         #endregion
 
