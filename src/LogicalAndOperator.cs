@@ -21,8 +21,8 @@ internal sealed class LogicalAndOperator : Operator
         this.minArgs = 2;
         this.maxArgs = 2;
         this.precedence = 5;
-        // IsBooleanOperator marks the 1/0 result as a truth value. Precedence 5 is the lowest
-        // among the operators in this set.
+        // IsBooleanOperator marks the 1/0 result as a truth value. Precedence 5 is one above
+        // the logical or's 4.
         this.IsBooleanOperator = true;
     }
 

@@ -20,8 +20,8 @@ internal sealed class MultiplyOperator : Operator
     {
         base.minArgs = 2;
         base.maxArgs = 2;
-        // Exactly two operands are accepted. Precedence 13 is the highest among the binary
-        // operators in this set.
+        // Exactly two operands are accepted. Precedence 13 is one below the 14 of the
+        // power operator in this set.
         base.precedence = 13;
     }
 
