@@ -25,7 +25,7 @@ namespace CalcEnginePlus
 
         public readonly IFormatProvider FormatProvider;
         private bool _allowSpacesInNames;
-        private CustomFunctionLoader _functionChecker;
+        private CustomFunctionLoader _functionLoader;
         //Once an expression is seen, it is saved here for future reuse
         private readonly Dictionary<Object, Operand> _expressionCache = new Dictionary<object, Operand>();
         private readonly OperatorFactory _operatorFactory = new OperatorFactory();
@@ -109,12 +109,12 @@ namespace CalcEnginePlus
         #endregion Public API
         internal CustomFunctionLoader GetFunctionRegistry()
         {
-            if (_functionChecker == null)
+            if (_functionLoader == null)
             {
-                _functionChecker = new CustomFunctionLoader();
+                _functionLoader = new CustomFunctionLoader();
             }
 
-            return _functionChecker;
+            return _functionLoader;
         }
 
         public Operand Parse(string expression)
